@@ -140,9 +140,10 @@ namespace Lorvolin.RapidConfiguration.Barcode
             // come from the layout.
             hints.Add(ZXing.EncodeHintType.ERROR_CORRECTION, ZXing.QrCode.Internal.ErrorCorrectionLevel.H);
             hints.Add(ZXing.EncodeHintType.MARGIN, 0);
-            // The byte[] overload is called directly so that raw bytes, not text, are encoded into
-            // the matrix.
-            var matrix = qrCodeWriter.encode(data, ZXing.BarcodeFormat.QR_CODE, width, height, hints);
+            // The writer takes text only, so each raw byte is handed over as one ISO-8859-1 char, as
+            // PDF417 does, and encoded back to the same byte in the matrix.
+            var message = System.Text.Encoding.GetEncoding("ISO8859-1").GetString(data);
+            var matrix = qrCodeWriter.encode(message, ZXing.BarcodeFormat.QR_CODE, width, height, hints);
             return barcodeWriter.Write(matrix);
         }
     }

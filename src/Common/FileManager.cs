@@ -6,6 +6,7 @@ using System.Reflection;
 using Lorvolin.RapidConfiguration.Profile;
 using Lorvolin.RapidConfiguration.Properties;
 using Lorvolin.RapidConfiguration.Recent;
+using JsonType = Lorvolin.RapidConfiguration.Profile.JsonType;
 
 namespace Lorvolin.RapidConfiguration.Common
 {

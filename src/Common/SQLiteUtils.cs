@@ -8,6 +8,7 @@ using System.Json;
 using System.Threading;
 using Lorvolin.RapidConfiguration.Profile;
 using Lorvolin.RapidConfiguration.Properties;
+using DataTable = System.Data.DataTable;
 
 namespace Lorvolin.RapidConfiguration.Common
 {

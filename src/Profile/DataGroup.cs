@@ -68,7 +68,7 @@ namespace Lorvolin.RapidConfiguration.Profile {
             JsonArray group_json = new JsonArray();
             for (int j = 0; j < sub_group_jsons.Length; j++) {
                 if (sub_group_jsons[j] != null) {
-                    if (jsonType == JsonType.DataBaseItems) {
+                    if (jsonType == JsonType.Database) {
                         for (int k = 0; k < sub_group_jsons[j].Count; k++) {
                             JsonValue dv = sub_group_jsons[j][k];
                             group_json.Add(dv);
@@ -98,7 +98,7 @@ namespace Lorvolin.RapidConfiguration.Profile {
                 }
             }
 
-            if (jsonType == JsonType.DataBaseItems && group_json.Count == 0) {
+            if (jsonType == JsonType.Database && group_json.Count == 0) {
                 group_json = null;
             }
 

@@ -24,7 +24,7 @@ namespace Lorvolin.RapidConfiguration.Profile {
 
             Collection<JsonArray> json_item = new Collection<JsonArray>();
 
-            if (jsonType == JsonType.DataBaseItems && this.SchemeData.MultiKey) {
+            if (jsonType == JsonType.Database && this.SchemeData.MultiKey) {
                 Collection<String> item_names = new Collection<String>(SchemeData.Name.Split('|'));
                 Collection<String> item_values = new Collection<String>(InputData.Split('|'));
 

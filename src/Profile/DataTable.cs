@@ -52,12 +52,12 @@ namespace Lorvolin.RapidConfiguration.Profile
         /// </summary>
         internal JsonArray ToJson(ProfileData profile, JsonType jsonType)
         {
-            if (jsonType != JsonType.File && !Enabled)
+            if (jsonType != JsonType.Save && !Enabled)
             {
                 return null;
             }
             JsonArray ret = new JsonArray();
-            if (jsonType == JsonType.File)
+            if (jsonType == JsonType.Save)
             {
                 JsonPrimitive val = new JsonPrimitive(Enabled);
                 ret.Add(val);
@@ -69,7 +69,7 @@ namespace Lorvolin.RapidConfiguration.Profile
                 {
                     continue;
                 }
-                if (jsonType != JsonType.File)
+                if (jsonType != JsonType.Save)
                 {
                     for (int j = 0; j < json.Count; j++)
                     {
@@ -84,7 +84,7 @@ namespace Lorvolin.RapidConfiguration.Profile
             }
             // Returns null when a table with scheme items ends up with nothing to write, so the
             // caller leaves it out. A table with no items keeps its empty array.
-            if (jsonType != JsonType.File && ret.Count == 0 && SchemeData.ItemCount > 0)
+            if (jsonType != JsonType.Save && ret.Count == 0 && SchemeData.ItemCount > 0)
             {
                 ret = null;
             }

@@ -1,7 +1,5 @@
 using Lorvolin.RapidConfiguration.Common;
 using Lorvolin.RapidConfiguration.Main;
-using Lorvolin.RapidConfiguration.Profile.DataSchema;
-using Lorvolin.RapidConfiguration.Profile.Version;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -364,7 +362,7 @@ namespace Lorvolin.RapidConfiguration.Profile
                 textBox.MaxLength = InputItemData.SchemeData.MaxLength;
                 textBox.Text = initValue;
 
-                labelStatus.Text = string.Format(System.Globalization.CultureInfo.CurrentCulture, Properties.Resources.StringRange, textBox.MaxLength);
+                labelStatus.Text = string.Format(System.Globalization.CultureInfo.CurrentCulture, Properties.Resources.StringRange, InputItemData.SchemeData.MinLength, textBox.MaxLength);
                 labelStatus.ForeColor = InputItemData.SchemeData.Must ? Color.Red : Color.Black;
                 labelStatus.Visible = true;
                 labelStatus.PerformLayout();

@@ -64,7 +64,7 @@ namespace Lorvolin.RapidConfiguration.Profile
                     stagingTable = jsonTable;
                 }
                 ret.Add(table.SchemeData.Name, jsonTable);
-                if (jsonType != JsonType.File)
+                if (jsonType != JsonType.Save)
                 {
                     LOG.InfoFormat("Retrieved table {0} used {1} items", table.SchemeData.Name, jsonTable.Count);
                 }
@@ -90,7 +90,7 @@ namespace Lorvolin.RapidConfiguration.Profile
             }
             // For non-file output with no tables, null is returned, so no reboot option is added
             // to an empty barcode.
-            if (jsonType != JsonType.File && ret.Count == 0)
+            if (jsonType != JsonType.Save && ret.Count == 0)
             {
                 ret = null;
             }

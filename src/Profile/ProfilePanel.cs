@@ -462,7 +462,7 @@ namespace Lorvolin.RapidConfiguration.Profile
         // Created once and reused, and lastEncPassword changes only when the dialog returns OK.
         passwordDialog = new PasswordDialog(this);
       }
-      passwordDialog.SetPasswordType((isOpen) ? PasswordType.Open : PasswordType.Save);
+      passwordDialog.SetPasswordType((isOpen) ? PasswordType.DecryptSqlDb : PasswordType.EncryptSqlDb);
       dlg = passwordDialog.Show(lastEncPassword);
       if (DialogResult.OK == dlg)
       {

@@ -88,9 +88,9 @@ namespace Lorvolin.RapidConfiguration.Profile
         // Building JSON object
         internal JsonArray ToJson(string name, string inputData, JsonType jsonType, int groupNumber)
         {
-            // Only Original keeps the raw input and Name. The other types map the value through
+            // Only Save keeps the raw input and Name. The other types map the value through
             // ConvertValues and prefer InterName.
-            if (jsonType != JsonType.Original)
+            if (jsonType != JsonType.Save)
             {
                 inputData = this.Convert2JsonData(inputData);
 

@@ -279,7 +279,7 @@ namespace Lorvolin.RapidConfiguration.Recent
         {
             if (RecentEventHandler != null)
             {
-                AnsyncNotifyProfileEvent(info, oldIndex < 0 ? RecentEventType.Add : RecentEventType.Update, oldIndex);
+                AnsyncNotifyProfileEvent(info, oldIndex < 0 ? RecentEventType.New : RecentEventType.Open, oldIndex);
             }
             else
             {
