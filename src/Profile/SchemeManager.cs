@@ -117,6 +117,7 @@ namespace Lorvolin.RapidConfiguration.Profile {
             // order, including tables added by external files.
             SaveDefualtStagingOrder();
             SortSchemeTables();
+            MonitorSchemeFiles();
         }
 
         /// <summary>
