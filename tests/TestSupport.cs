@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Lorvolin.RapidConfiguration.Profile;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Lorvolin.RapidConfiguration.Tests
+{
+    /// <summary>
+    /// Shared helpers: a scratch folder, private members by name, and the items of a profile.
+    /// </summary>
+    internal static class TestSupport
+    {
+        internal static string NewFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "parc-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        internal static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        }
+
+        internal static object Call(object owner, string name, params object[] args)
+        {
+            MethodInfo method = owner.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
+                .First(m => m.Name == name && m.GetParameters().Length == args.Length);
+            return method.Invoke(owner, args);
+        }
+
+        internal static DataTable Table(ProfileData profile, string name)
+        {
+            return profile.DataTables.First(t => t.SchemeData.Name == name);
+        }
+
+        /// <summary>
+        /// Every item of the profile keyed by table, group, sub-group and item name.
+        /// </summary>
+        internal static Dictionary<string, DataItem> Items(ProfileData profile)
+        {
+            var items = new Dictionary<string, DataItem>();
+            foreach (DataTable table in profile.DataTables)
+            {
+                for (int g = 0; g < table.DataGroups.Count; g++)
+                {
+                    DataGroup group = table.DataGroups[g];
+                    foreach (DataItem item in group.DataItems)
+                    {
+                        items[table.SchemeData.Name + "/" + g + "/" + item.SchemeData.Name] = item;
+                    }
+                    for (int s = 0; s < group.SubGroups.Count; s++)
+                    {
+                        foreach (DataItem item in group.SubGroups[s].DataItems)
+                        {
+                            items[table.SchemeData.Name + "/" + g + "." + s + "/" + item.SchemeData.Name] = item;
+                        }
+                    }
+                }
+            }
+            return items;
+        }
+
+        internal static DataItem Item(ProfileData profile, string name, int subGroup = -1)
+        {
+            return Items(profile).Where(p => p.Key.EndsWith("/" + name) && (subGroup < 0 || p.Key.Contains("." + subGroup + "/")))
+                .Select(p => p.Value).First();
+        }
+    }
+}
