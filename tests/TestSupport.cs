@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using Lorvolin.RapidConfiguration.Profile;
 using Xunit;
 
@@ -32,6 +33,64 @@ namespace Lorvolin.RapidConfiguration.Tests
             MethodInfo method = owner.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
                 .First(m => m.Name == name && m.GetParameters().Length == args.Length);
             return method.Invoke(owner, args);
+        }
+
+        /// <summary>
+        /// Runs the action on the next modal dialog (a message box or one of the program's forms)
+        /// once it is up; the test then goes on when the dialog has closed.
+        /// </summary>
+        internal static void OnNextDialog(Action<Form> action)
+        {
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                Form dialog = System.Windows.Forms.Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+                if (dialog != null)
+                {
+                    timer.Dispose();
+                    action(dialog);
+                }
+            };
+            timer.Start();
+        }
+
+        /// <summary>
+        /// Clicks the next dialog's button whose text, without its mnemonic, is the one given.
+        /// </summary>
+        internal static void Answer(string button, Action<Form> before = null)
+        {
+            OnNextDialog(dialog =>
+            {
+                before?.Invoke(dialog);
+                All<Button>(dialog).First(b => b.Text.Replace("&", "") == button).PerformClick();
+            });
+        }
+
+        /// <summary>
+        /// Pumps messages until the condition holds, for at most ten seconds.
+        /// </summary>
+        internal static void WaitFor(Func<bool> condition)
+        {
+            for (int i = 0; i < 100 && !condition(); i++)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                System.Threading.Thread.Sleep(100);
+            }
+        }
+
+        internal static IEnumerable<T> All<T>(Control root) where T : Control
+        {
+            foreach (Control child in root.Controls)
+            {
+                if (child is T)
+                {
+                    yield return (T)child;
+                }
+                foreach (T found in All<T>(child))
+                {
+                    yield return found;
+                }
+            }
         }
 
         internal static DataTable Table(ProfileData profile, string name)

@@ -1,0 +1,115 @@
+using System.Collections.Generic;
+using System.Json;
+using System.Linq;
+using System.Windows.Forms;
+using Lorvolin.RapidConfiguration.Profile;
+using Xunit;
+using static Lorvolin.RapidConfiguration.Tests.TestSupport;
+using JsonType = Lorvolin.RapidConfiguration.Profile.JsonType;
+
+namespace Lorvolin.RapidConfiguration.Tests
+{
+    public class InputFormTests
+    {
+        private readonly ProfileData profile = ProfileData.FromScheme();
+        private readonly InputPanel panel = new InputPanel();
+        private readonly TabControl tabs;
+
+        public InputFormTests()
+        {
+            panel.InitInputForm(profile);
+            tabs = TestSupport.Field<TabControl>(panel, "tabControl");
+        }
+
+        private InputItemControl ItemControl(string name, int page = 0)
+        {
+            return All<InputItemControl>(tabs.TabPages[page]).First(i => i.InputItemData.SchemeData.Name == name);
+        }
+
+        private static void Type(InputItemControl item, string text)
+        {
+            TestSupport.Field<TextBox>(item, "textBox").Text = text;
+        }
+
+        [Fact]
+        public void FormShowsEveryItemOfTheFirstTable()
+        {
+            Assert.Equal(new[] { "Network", "Device", "Staging" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Text));
+            var names = All<InputItemControl>(tabs.TabPages[0]).Select(i => i.InputItemData.SchemeData.Name).OrderBy(n => n);
+            Assert.Equal(new[] { "DHCP", "IP_ADDRESS", "PASSPHRASE", "SECURITY", "SSID" }, names);
+            Assert.Equal("parc", ItemControl("SSID").RetrieveInput());
+            Assert.Empty(All<InputItemControl>(tabs.TabPages[1]));
+        }
+
+        [Fact]
+        public void DependItemShowsOnlyForAListedValueOfItsKeyItem()
+        {
+            InputItemControl security = ItemControl("SECURITY"), passphrase = ItemControl("PASSPHRASE");
+            Assert.True(passphrase.IgnoreInput);
+
+            security.comboBox.SelectedIndex = 1;
+            Assert.False(passphrase.IgnoreInput);
+            Type(passphrase, "secret123");
+            Assert.Equal("secret123", passphrase.RetrieveInput());
+
+            security.comboBox.SelectedIndex = 0;
+            Assert.True(passphrase.IgnoreInput);
+            Assert.Null(passphrase.RetrieveInput());
+        }
+
+        [Fact]
+        public void OnlySubGroupsTurnedOnGoIntoTheJsonWithTheirNumber()
+        {
+            // Choosing the tab builds its form.
+            Assert.NotEqual(System.IntPtr.Zero, tabs.Handle);
+            tabs.SelectedIndex = 1;
+            var subGroups = All<InputGroupControl>(tabs.TabPages[1]).Where(g => TestSupport.Field<CheckBox>(g, "checkBoxUse") != null).ToList();
+            Assert.Equal(3, subGroups.Count);
+            var checks = subGroups.Select(g => TestSupport.Field<CheckBox>(g, "checkBoxUse")).ToList();
+            Assert.Equal(new[] { "Shortcut 1", "Shortcut 2", "Shortcut 3" }, checks.Select(c => c.Text));
+            Assert.False(checks[0].Enabled);
+            Assert.True(checks[0].Checked);
+            Assert.False(checks[1].Checked);
+
+            checks[1].Checked = true;
+            for (int i = 0; i < 3; i++)
+            {
+                Type(All<InputItemControl>(subGroups[i]).Single(), "shortcut" + i);
+            }
+            panel.SaveInputData();
+
+            var rows = ((JsonArray)profile.ToJson(JsonType.Database)["Device"]).Cast<JsonArray>().ToDictionary(r => (string)r[0], r => (string)r[1]);
+            Assert.Equal("shortcut0", rows["SHORTCUT_1"]);
+            Assert.Equal("shortcut1", rows["SHORTCUT_2"]);
+            Assert.False(rows.ContainsKey("SHORTCUT_3"));
+        }
+
+        [Fact]
+        public void ResetPutsTheSchemeDefaultsBack()
+        {
+            var table = All<InputTableControl>(tabs.TabPages[0]).Single();
+            Type(ItemControl("SSID"), "changed");
+            ItemControl("SECURITY").comboBox.SelectedIndex = 1;
+            Assert.True(table.HasInputData());
+
+            table.ResetInput();
+
+            Assert.Equal("parc", ItemControl("SSID").RetrieveInput());
+            Assert.Equal("NONE", ItemControl("SECURITY").RetrieveInput());
+            Assert.True(ItemControl("PASSPHRASE").IgnoreInput);
+        }
+
+        [Fact]
+        public void ChangedItemMakesTheFormDirtyAndSaveStoresIt()
+        {
+            Assert.False(panel.IsDirty());
+            Type(ItemControl("SSID"), "lab");
+            Assert.True(panel.IsDirty());
+
+            panel.SaveInputData();
+
+            Assert.Equal("lab", TestSupport.Item(profile, "SSID").InputData);
+            Assert.True(panel.InputDataChanged);
+        }
+    }
+}

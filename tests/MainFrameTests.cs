@@ -1,0 +1,141 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Lorvolin.RapidConfiguration.Common;
+using Lorvolin.RapidConfiguration.Main;
+using Lorvolin.RapidConfiguration.Profile;
+using Lorvolin.RapidConfiguration.Recent;
+using Xunit;
+using static Lorvolin.RapidConfiguration.Tests.TestSupport;
+
+namespace Lorvolin.RapidConfiguration.Tests
+{
+    public class MainFrameTests
+    {
+        private readonly MainFrame frame = new MainFrame();
+        private readonly ProfilePanel profilePanel;
+        private readonly RecentPanel recentPanel;
+
+        public MainFrameTests()
+        {
+            profilePanel = Field<ProfilePanel>(frame, "profilePanel");
+            recentPanel = Field<RecentPanel>(frame, "recentPanel");
+        }
+
+        private MenuType Current => Field<MenuType>(frame, "currentMenu");
+
+        private static string SavedProfile(string name, string password = null)
+        {
+            ProfileData profile = ProfileData.FromScheme();
+            Item(profile, "SSID").InputData = "lab";
+            string file = Path.Combine(NewFolder(), name);
+            Assert.Equal(SaveProfileResult.Succeeded, FileManager.SaveInputData(profile, file, password));
+            return file;
+        }
+
+        private static string Ssid(ProfilePanel panel)
+        {
+            return Item(Field<ProfileData>(panel, "inputProfileData"), "SSID").InputData;
+        }
+
+        [Fact]
+        public void LockedProgramShowsTheUnlockDialogAndEnds()
+        {
+            string dialog = null;
+            OnNextDialog(d => { dialog = d.GetType().Name; d.Close(); });
+            frame.Show();
+            WaitFor(() => frame.IsDisposed);
+
+            Assert.Equal("AuthForm", dialog);
+            Assert.True(frame.IsDisposed);
+        }
+
+        [Fact]
+        public void RecentIsShownFirstAndNewProfileShowsTheInputForm()
+        {
+            Assert.Same(MainFrame.Me, frame);
+            Assert.Equal(MenuType.Recent, Current);
+
+            frame.SelectMenu(MenuType.Profile, null);
+
+            Assert.Equal(MenuType.Profile, Current);
+            Assert.Equal(3, Field<TabControl>(Field<InputPanel>(profilePanel, "inputPanel"), "tabControl").TabCount);
+            Assert.Equal("parc", Ssid(profilePanel));
+        }
+
+        [Fact]
+        public void OpeningARecentProfileLoadsIt()
+        {
+            string file = SavedProfile("recent.json");
+            RecentManager.Me.ProfilesListChanged = true;
+            recentPanel.LoadRecentProfiles();
+            RecentControl row = All<RecentControl>(recentPanel).First(r => r.Text == file);
+
+            Call(row, "linkFileName_LinkClicked", null, null);
+
+            Assert.Equal(MenuType.Profile, Current);
+            Assert.Equal(file, profilePanel.ProfileFullName);
+            Assert.Equal("lab", Ssid(profilePanel));
+        }
+
+        [Fact]
+        public void DiscardGoesBackToRecentAfterConfirmingUnsavedInput()
+        {
+            frame.SelectMenu(MenuType.Profile, null);
+            Answer("No");
+            Call(profilePanel, "buttonDiscard_Click", null, null);
+            Assert.Equal(MenuType.Profile, Current);
+
+            Answer("Yes");
+            Call(profilePanel, "buttonDiscard_Click", null, null);
+            Assert.Equal(MenuType.Recent, Current);
+        }
+
+        [Fact]
+        public void EncryptedProfileAsksItsPasswordAndReportsAWrongOne()
+        {
+            string file = SavedProfile("secret.db3.enc", "pass");
+
+            Answer("OK", d => All<TextBox>(d).Single().Text = "wrong");
+            Answer("OK");
+            frame.SelectMenu(MenuType.Profile, file);
+            Assert.Equal(MenuType.Recent, Current);
+
+            Answer("OK", d => All<TextBox>(d).Single().Text = "pass");
+            frame.SelectMenu(MenuType.Profile, file);
+            Assert.Equal(MenuType.Profile, Current);
+            Assert.Equal("lab", Ssid(profilePanel));
+        }
+
+        [Fact]
+        public void SaveWritesTheEditedProfileToItsFile()
+        {
+            string file = SavedProfile("edit.db3");
+            frame.SelectMenu(MenuType.Profile, file);
+            var ssid = All<InputItemControl>(profilePanel).First(i => i.InputItemData.SchemeData.Name == "SSID");
+            Field<TextBox>(ssid, "textBox").Text = "edited";
+
+            Call(profilePanel, "buttonSave_Click", null, null);
+
+            Assert.Equal("edited", Item(FileManager.LoadProfile(file, null), "SSID").InputData);
+        }
+
+        [Fact]
+        public void PasswordDialogHandsBackWhatWasTyped()
+        {
+            using (var dialog = new PasswordDialog(null))
+            {
+                dialog.SetPasswordType(PasswordType.EncryptBarcode);
+                string shown = null;
+                Answer("OK", d => { shown = All<TextBox>(d).Single().Text; All<TextBox>(d).Single().Text = "typed"; });
+                Assert.Equal(DialogResult.OK, dialog.Show("last"));
+                Assert.Equal("last", shown);
+                Assert.Equal("typed", dialog.Password);
+                Assert.Equal("Enter the password for the barcodes.", All<Label>(dialog).Single().Text);
+
+                Answer("Cancel");
+                Assert.Equal(DialogResult.Cancel, dialog.Show(null));
+            }
+        }
+    }
+}
