@@ -25,27 +25,49 @@ namespace Lorvolin.RapidConfiguration.Tests
 
         internal static T Field<T>(object owner, string name)
         {
-            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+            return (T)Members(owner).OfType<FieldInfo>().First(f => f.Name == name).GetValue(owner);
+        }
+
+        internal static void SetField(object owner, string name, object value)
+        {
+            Members(owner).OfType<FieldInfo>().First(f => f.Name == name).SetValue(owner, value);
         }
 
         internal static object Call(object owner, string name, params object[] args)
         {
-            MethodInfo method = owner.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
-                .First(m => m.Name == name && m.GetParameters().Length == args.Length);
-            return method.Invoke(owner, args);
+            return Members(owner).OfType<MethodInfo>().First(m => m.Name == name && m.GetParameters().Length == args.Length).Invoke(owner, args);
+        }
+
+        /// <summary>
+        /// The instance members of the object's class and of its base classes, private ones too.
+        /// </summary>
+        private static IEnumerable<MemberInfo> Members(object owner)
+        {
+            for (Type type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                foreach (MemberInfo member in type.GetMembers(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                {
+                    yield return member;
+                }
+            }
         }
 
         /// <summary>
         /// Runs the action on the next modal dialog (a message box or one of the program's forms)
-        /// once it is up; the test then goes on when the dialog has closed.
+        /// once it is up, within ten seconds; the test then goes on when the dialog has closed.
         /// </summary>
         internal static void OnNextDialog(Action<Form> action)
         {
             var timer = new Timer { Interval = 100 };
+            int ticks = 0;
             timer.Tick += (sender, e) =>
             {
                 Form dialog = System.Windows.Forms.Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
-                if (dialog != null)
+                if (++ticks == 100)
+                {
+                    timer.Dispose();
+                }
+                else if (dialog != null)
                 {
                     timer.Dispose();
                     action(dialog);
