@@ -48,6 +48,8 @@ namespace Lorvolin.RapidConfiguration.Tests
 
             Assert.Equal("AuthForm", dialog);
             Assert.True(frame.IsDisposed);
+            // The panels' dialogs take MainFrame.Me as their owner: a live window for later tests.
+            new MainFrame();
         }
 
         [Fact]

@@ -48,15 +48,13 @@ namespace Lorvolin.RapidConfiguration.Tests
         [Fact]
         public void MainFrameOpensWithItsMenu()
         {
-            using (var frame = new MainFrame())
-            {
-                var menu = Field<ToolStrip>(frame, "toolStripMenu");
-                Assert.Equal("Rapid Configuration", frame.Text);
-                Assert.Equal(new[] { "Recent profiles", "New profile", "Load profile", "Settings", "About" },
-                    menu.Items.OfType<ToolStripButton>().Select(b => b.Text));
-                Assert.All(menu.Items.OfType<ToolStripButton>(), b => Assert.NotNull(b.Image));
-                Assert.NotNull(frame.Icon);
-            }
+            var frame = new MainFrame();
+            var menu = Field<ToolStrip>(frame, "toolStripMenu");
+            Assert.Equal("Rapid Configuration", frame.Text);
+            Assert.Equal(new[] { "Recent profiles", "New profile", "Load profile", "Settings", "About" },
+                menu.Items.OfType<ToolStripButton>().Select(b => b.Text));
+            Assert.All(menu.Items.OfType<ToolStripButton>(), b => Assert.NotNull(b.Image));
+            Assert.NotNull(frame.Icon);
         }
 
         [Fact]
