@@ -56,10 +56,12 @@ namespace Lorvolin.RapidConfiguration.Tests
                 {
                     g.Clear(Color.White);
                     g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor;
+                    g.PixelOffsetMode = System.Drawing.Drawing2D.PixelOffsetMode.Half;
                     g.DrawImage(image, 20, 20, image.Width * 3, image.Height * 3);
                 }
                 var reader = new ZXing.BarcodeReader();
                 reader.Options.TryHarder = true;
+                reader.Options.PureBarcode = true;
                 reader.Options.CharacterSet = "ISO-8859-1";
                 reader.Options.PossibleFormats = new[] { symbol == Symbol.QRCode ? ZXing.BarcodeFormat.QR_CODE
                     : symbol == Symbol.PDF417 ? ZXing.BarcodeFormat.PDF_417 : ZXing.BarcodeFormat.CODE_128 };

@@ -139,5 +139,83 @@ namespace Lorvolin.RapidConfiguration.Tests
                 Assert.Equal(DialogResult.Cancel, dialog.Show(null));
             }
         }
+        [Fact]
+        public void MenuOpensSettingsOverTheViewAndShowsAbout()
+        {
+            string dialog = null;
+            Answer("Cancel", d => dialog = d.GetType().Name);
+            frame.SelectMenu(MenuType.Option, null);
+            Assert.Equal("SettingForm", dialog);
+            Assert.Equal(MenuType.Recent, Current);
+
+            frame.SelectMenu(MenuType.About, null);
+            Assert.Equal(MenuType.About, Current);
+        }
+
+        [Fact]
+        public void LoadProfileOpensTheChosenFile()
+        {
+            string file = SavedProfile("chosen.db3");
+            Answer("Cancel");
+            frame.SelectMenu(MenuType.LoadProfile, null);
+            Assert.Equal(MenuType.Recent, Current);
+
+            ChooseFile(file);
+            frame.SelectMenu(MenuType.LoadProfile, null);
+            Assert.Equal(MenuType.Profile, Current);
+            Assert.Equal(file, profilePanel.ProfileFullName);
+            Assert.Equal("lab", Ssid(profilePanel));
+        }
+
+        [Fact]
+        public void SaveAsWritesANewProfileAndNamesIt()
+        {
+            frame.SelectMenu(MenuType.Profile, null);
+            string file = Path.Combine(NewFolder(), "saved.db3");
+
+            ChooseFile(file);
+            Call(profilePanel, "buttonSaveAs_Click", null, null);
+
+            Assert.Equal(file, profilePanel.ProfileFullName);
+            Assert.Equal("saved", Field<Label>(profilePanel, "labelFileName").Text);
+            Assert.Equal("parc", Item(FileManager.LoadProfile(file, null), "SSID").InputData);
+        }
+
+        [Fact]
+        public void UnlockDialogWritesTheAuthFileAndRefusesThePassword()
+        {
+            using (var auth = new AuthForm())
+            {
+                File.Delete(FileManager.AuthDataFile);
+                Answer("OK");
+                Call(auth, "roundedButtonMakeAuth_Click", null, null);
+                Assert.Equal(AuthIf.getAuthdata(), File.ReadAllBytes(FileManager.AuthDataFile));
+                Assert.Equal(FileManager.AuthDataFile, Field<TextBox>(auth, "textBoxCertFile").Text);
+
+                Field<TextBox>(auth, "textBoxPassword").Text = new string('a', 32);
+                Answer("OK");
+                Call(auth, "roundedButtonAuth_Click", null, null);
+                Assert.Null(SettingManager.Me.AuthPassword);
+                Assert.False(auth.IsDisposed);
+            }
+        }
+
+        [Fact]
+        public void OnlyAWellShapedAuthPasswordIsReadBack()
+        {
+            try
+            {
+                SettingManager.Me.AuthPassword = new string('a', 20);
+                Assert.Null(SettingManager.Me.AuthPassword);
+                SettingManager.Me.AuthPassword = new string('a', 48);
+                Assert.Equal(new string('a', 48), SettingManager.Me.AuthPassword);
+                SettingManager.Me.AuthPassword = new string('a', 64);
+                Assert.Null(SettingManager.Me.AuthPassword);
+            }
+            finally
+            {
+                SettingManager.Me.AuthPassword = null;
+            }
+        }
     }
 }

@@ -89,6 +89,19 @@ namespace Lorvolin.RapidConfiguration.Tests
         }
 
         /// <summary>
+        /// Picks the file in the next open or save file dialog: its name typed in, then the
+        /// dialog's Open or Save button.
+        /// </summary>
+        internal static void ChooseFile(string path)
+        {
+            OnNextDialog(dialog =>
+            {
+                All<ComboBox>(dialog).First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                All<Button>(dialog).First(b => b.Text.Replace("&", "") == "Open" || b.Text.Replace("&", "") == "Save").PerformClick();
+            });
+        }
+
+        /// <summary>
         /// Pumps messages until the condition holds, for at most ten seconds.
         /// </summary>
         internal static void WaitFor(Func<bool> condition)
