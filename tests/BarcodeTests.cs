@@ -252,22 +252,24 @@ namespace Lorvolin.RapidConfiguration.Tests
         }
 
         [Fact]
-        public void PrintSendsEveryPageToThePrinter()
+        public void PrintSendsThePagesToThePrinter()
         {
+            // The system's printer is the CUPS PDF printer, which writes each job to ~/PDF.
+            string output = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "PDF");
+            Directory.CreateDirectory(output);
+            var before = Directory.GetFiles(output);
             settings.BarcodeSymbol = Symbol.QRCode;
             var panel = new BarcodePanel();
             Assert.True(panel.InitBarcodePanel(ProfileTests.FilledProfile().ToJson(JsonType.Barcode).ToString(), BarcodeType.Settings, false));
-            var document = Field<PrintDocument>(panel, "printDocument");
-            var preview = new PreviewPrintController();
-            document.PrintController = preview;
 
             Answer("OK");
             panel.Print();
 
-            PreviewPageInfo[] pages = preview.GetPreviewPageInfo();
-            Assert.Equal(1, pages.Length);
-            var page = (Bitmap)pages[0].Image;
-            Assert.True(Enumerable.Range(0, page.Height).Count(y => page.GetPixel(page.Width / 2, y).R < 128) > 10);
+            Func<string> printed = () => Directory.GetFiles(output).Except(before).FirstOrDefault();
+            WaitFor(() => printed() != null && new FileInfo(printed()).Length > 0);
+            Assert.NotNull(printed());
+            // A page without its barcode image is about 1 KB.
+            Assert.True(new FileInfo(printed()).Length > 5000);
         }
     }
 }

@@ -326,6 +326,11 @@ namespace Lorvolin.RapidConfiguration.Barcode
 
             // Get the print boundaries defualt size for calculate the magnification
             RectangleF printBounds = graphics.VisibleClipBounds;
+            // A printer page's Graphics under Mono reports empty visible bounds, which would scale
+            // the page to nothing; the default A4 bounds serve then.
+            if (printBounds.IsEmpty) {
+                printBounds = PrintDefaultBoundsP;
+            }
             // diff scales the layout to the actual clip size; with the default bounds it is 1, and
             // the smaller axis is used so the aspect is kept.
             float diffW = printBounds.Size.Width / printAreaSize.Width;
