@@ -111,5 +111,54 @@ namespace Lorvolin.RapidConfiguration.Tests
             Assert.Equal("lab", TestSupport.Item(profile, "SSID").InputData);
             Assert.True(panel.InputDataChanged);
         }
+        [Fact]
+        public void IntegerIpAndFileInputsFollowTheirRules()
+        {
+            Assert.NotEqual(System.IntPtr.Zero, tabs.Handle);
+            tabs.SelectedIndex = 1;
+            InputItemControl volume = ItemControl("VOLUME", 1), wallpaper = ItemControl("WALLPAPER", 1);
+            Type(volume, "0-0x7");
+            Assert.Equal("7", volume.RetrieveInput());
+            Type(volume, "99999999999");
+            Assert.Equal("0", volume.RetrieveInput());
+
+            InputItemControl dhcp = ItemControl("DHCP"), ip = ItemControl("IP_ADDRESS");
+            dhcp.comboBox.SelectedIndex = 1;
+            Assert.False(ip.IgnoreInput);
+            Assert.Null(ip.RetrieveInput());
+            TestSupport.Field<IPAddressControlLib.IPAddressControl>(ip, "ipAddressCtrl").Text = "10.0.0.1";
+            Assert.Equal("10.0.0.1", ip.RetrieveInput());
+
+            string dir = NewFolder(), small = System.IO.Path.Combine(dir, "small.png"), large = System.IO.Path.Combine(dir, "large.png");
+            System.IO.File.WriteAllBytes(small, new byte[] { 1, 2, 3 });
+            System.IO.File.WriteAllBytes(large, new byte[200 * 1024]);
+            ChooseFile(small);
+            Call(wallpaper, "buttonAction_Click", null, null);
+            Assert.Equal("AQID", wallpaper.RetrieveInput());
+            // A file over 128 KB is refused and the earlier one kept.
+            ChooseFile(large);
+            Call(wallpaper, "buttonAction_Click", null, null);
+            Assert.Equal("AQID", wallpaper.RetrieveInput());
+        }
+
+        [Fact]
+        public void TableWithoutGroupsIsTurnedOnAndOffByItsHeadline()
+        {
+            var scheme = new SchemeTable { Name = "Switch", Title = "Switch", Headline = "Use the switch", UseForBarcode = true };
+            DataTable data = DataTable.FromScheme(scheme);
+            var table = new InputTableControl(data);
+            table.InitInputForm();
+            var use = TestSupport.Field<CheckBox>(table, "checkBoxUse");
+            Assert.Equal("Use the switch", use.Text);
+            Assert.False(table.IsDirty());
+
+            use.Checked = false;
+            Assert.True(table.IsDirty());
+            table.SaveInputData();
+
+            Assert.False(data.Enabled);
+            Assert.Null(data.ToJson(profile, JsonType.Barcode));
+            Assert.Equal("[false]", data.ToJson(profile, JsonType.Save).ToString());
+        }
     }
 }
