@@ -161,7 +161,9 @@ namespace Lorvolin.RapidConfiguration.Tests
                 using (var bitmap = new Bitmap(preview.Width, preview.Height))
                 {
                     preview.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bitmap.Size));
-                    Assert.Contains(Enumerable.Range(0, 100).Select(i => bitmap.GetPixel(bitmap.Width * i / 100, bitmap.Height / 2)), c => c.R < 128);
+                    // The barcode is centred between the page's side margins.
+                    var dark = Enumerable.Range(0, bitmap.Width).Where(x => Enumerable.Range(bitmap.Height / 4, bitmap.Height / 2).Any(y => bitmap.GetPixel(x, y).R < 128)).ToList();
+                    Assert.InRange(dark.First() + dark.Last(), bitmap.Width - 6, bitmap.Width + 6);
                 }
             }
         }

@@ -321,6 +321,9 @@ namespace Lorvolin.RapidConfiguration.Barcode
             LOG.InfoFormat("Draw page: {0} / {1}",
                 currentPageNumber, barcodesCounts);
 
+            graphics.PageUnit = GraphicsUnit.Pixel;
+            RectangleF pixelBounds = graphics.VisibleClipBounds;
+
             // Point to use for printing
             graphics.PageUnit = GraphicsUnit.Point;
 
@@ -330,6 +333,11 @@ namespace Lorvolin.RapidConfiguration.Barcode
             // the page to nothing; the default A4 bounds serve then.
             if (printBounds.IsEmpty) {
                 printBounds = PrintDefaultBoundsP;
+            }
+            // A screen or bitmap Graphics under Mono keeps to pixels whatever the PageUnit (its
+            // visible bounds and its text), so the page is laid out in pixels there.
+            else if (printBounds == pixelBounds) {
+                graphics.PageUnit = GraphicsUnit.Pixel;
             }
             // diff scales the layout to the actual clip size; with the default bounds it is 1, and
             // the smaller axis is used so the aspect is kept.
