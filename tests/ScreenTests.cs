@@ -118,6 +118,10 @@ namespace Lorvolin.RapidConfiguration.Tests
             {
                 Assert.Equal(SaveProfileResult.Succeeded, FileManager.SaveInputData(ProfileTests.FilledProfile(), file, null));
             }
+            // RecentManager hands each change on a second later: those of these saves and of earlier
+            // tests reach the panels that are there before the new panel is built in full.
+            DateTime notified = DateTime.Now.AddSeconds(1.5);
+            WaitFor(() => DateTime.Now > notified);
             var panel = new RecentPanel();
             RecentManager.Me.ProfilesListChanged = true;
             panel.LoadRecentProfiles();
