@@ -171,14 +171,25 @@ namespace Lorvolin.RapidConfiguration.Tests
         public void SaveAsWritesANewProfileAndNamesIt()
         {
             frame.SelectMenu(MenuType.Profile, null);
-            string file = Path.Combine(NewFolder(), "saved.db3");
+            string name = Path.Combine(FileManager.ProfileDir, "saved" + System.Guid.NewGuid().ToString("N"));
+            string file = name + ".db3.enc";
 
-            ChooseFile(file);
+            // The encrypted type is chosen in the dialog and the name typed without extension.
+            OnNextDialog(d =>
+            {
+                All<ComboBox>(d).First(c => c.DropDownStyle == ComboBoxStyle.DropDownList).SelectedIndex = 1;
+                All<ComboBox>(d).First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = name;
+                Answer("OK", p => All<TextBox>(p).Single().Text = "pass");
+                All<Button>(d).First(b => b.Text.Replace("&", "") == "Save").PerformClick();
+            });
             Call(profilePanel, "buttonSaveAs_Click", null, null);
 
             Assert.Equal(file, profilePanel.ProfileFullName);
-            Assert.Equal("saved", Field<Label>(profilePanel, "labelFileName").Text);
-            Assert.Equal("parc", Item(FileManager.LoadProfile(file, null), "SSID").InputData);
+            Assert.Equal(Path.GetFileName(name), Field<Label>(profilePanel, "labelFileName").Text);
+            Assert.Equal("parc", Item(FileManager.LoadProfile(file, "pass"), "SSID").InputData);
+            // After a restart the recent list finds the file again.
+            Assert.Contains(new RecentManager().MakeManagedProfilesList(), p => p.Key.FullName == file);
+            File.Delete(file);
         }
 
         [Fact]

@@ -130,6 +130,7 @@ namespace Lorvolin.RapidConfiguration.Profile
       // saveFileDialog
       // 
       resources.ApplyResources(this.saveFileDialog, "saveFileDialog");
+      this.saveFileDialog.SupportMultiDottedExtensions = true;
       // 
       // panelButtons
       // 
