@@ -70,8 +70,14 @@ namespace Lorvolin.RapidConfiguration.Tests
             Assert.False(checks[0].Enabled);
             Assert.True(checks[0].Checked);
             Assert.False(checks[1].Checked);
+            // Sub-group 3 turns on only after 2, and 2 turns off only before 3.
+            Assert.False(checks[2].Enabled);
 
             checks[1].Checked = true;
+            Assert.True(checks[2].Enabled);
+            checks[2].Checked = true;
+            Assert.False(checks[1].Enabled);
+            checks[2].Checked = false;
             for (int i = 0; i < 3; i++)
             {
                 Type(All<InputItemControl>(subGroups[i]).Single(), "shortcut" + i);
@@ -82,6 +88,12 @@ namespace Lorvolin.RapidConfiguration.Tests
             Assert.Equal("shortcut0", rows["SHORTCUT_1"]);
             Assert.Equal("shortcut1", rows["SHORTCUT_2"]);
             Assert.False(rows.ContainsKey("SHORTCUT_3"));
+            // Through a JSON save and reload each value keeps its sub-group.
+            string file = System.IO.Path.Combine(NewFolder(), "shortcuts.json");
+            Assert.Equal(Common.SaveProfileResult.Succeeded, Common.FileManager.SaveInputData(profile, file, null));
+            ProfileData loaded = Common.FileManager.LoadProfile(file, null);
+            Assert.Equal("shortcut1", Item(loaded, "SHORTCUT", 1).InputData);
+            Assert.Null(Item(loaded, "SHORTCUT", 2).InputData);
         }
 
         [Fact]

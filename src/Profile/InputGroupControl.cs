@@ -62,7 +62,6 @@ namespace Lorvolin.RapidConfiguration.Profile
                 checkBoxUse = new CheckBox { AutoSize = true, Location = new Point(4, 4), UseMnemonic = false };
                 checkBoxUse.Text = group.SchemeData.Title + " " + (subGroupIndex + group.SchemeData.StartIndex);
                 checkBoxUse.Checked = group.CanInput;
-                checkBoxUse.Enabled = subGroupIndex >= group.SchemeData.MinCount;
                 checkBoxUse.CheckedChanged += (sender, e) => LayoutRows();
                 Controls.Add(checkBoxUse);
             }
@@ -124,10 +123,19 @@ namespace Lorvolin.RapidConfiguration.Profile
         }
 
         /// <summary>
-        /// Stacks the shown rows under the title and fits the height to them.
+        /// Stacks the shown rows under the title and fits the height to them. A sub-group past
+        /// MinCount turns on only after the one before it and off only before the one after it:
+        /// the save-format JSON holds the sub-groups that are on in order, without their numbers.
         /// </summary>
         private void LayoutRows()
         {
+            var checks = rows.OfType<InputGroupControl>().Select(sub => sub.checkBoxUse).ToList();
+            for (int i = 0; i < checks.Count; i++)
+            {
+                checks[i].Enabled = i >= groupData.SchemeData.MinCount && (checks[i].Checked
+                    ? i + 1 == checks.Count || !checks[i + 1].Checked
+                    : i == 0 || checks[i - 1].Checked);
+            }
             bool collapsed = checkBoxUse != null && !checkBoxUse.Checked;
             int y = (checkBoxUse != null ? (Control)checkBoxUse : labelTitle).Bottom + 4;
             foreach (Control row in rows)
