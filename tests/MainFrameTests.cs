@@ -175,12 +175,10 @@ namespace Lorvolin.RapidConfiguration.Tests
             string file = name + ".db3.enc";
 
             // The encrypted type is chosen in the dialog and the name typed without extension.
-            OnNextDialog(d =>
+            ChooseFile(name, d =>
             {
                 All<ComboBox>(d).First(c => c.DropDownStyle == ComboBoxStyle.DropDownList).SelectedIndex = 1;
-                All<ComboBox>(d).First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = name;
                 Answer("OK", p => All<TextBox>(p).Single().Text = "pass");
-                All<Button>(d).First(b => b.Text.Replace("&", "") == "Save").PerformClick();
             });
             Call(profilePanel, "buttonSaveAs_Click", null, null);
 

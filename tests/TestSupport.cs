@@ -92,10 +92,11 @@ namespace Lorvolin.RapidConfiguration.Tests
         /// Picks the file in the next open or save file dialog: its name typed in, then the
         /// dialog's Open or Save button.
         /// </summary>
-        internal static void ChooseFile(string path)
+        internal static void ChooseFile(string path, Action<Form> before = null)
         {
             OnNextDialog(dialog =>
             {
+                before?.Invoke(dialog);
                 All<ComboBox>(dialog).First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
                 All<Button>(dialog).First(b => b.Text.Replace("&", "") == "Open" || b.Text.Replace("&", "") == "Save").PerformClick();
             });
