@@ -72,13 +72,14 @@ namespace Lorvolin.RapidConfiguration.Tests
         }
 
         /// <summary>
-        /// Scans every barcode of one kind, undoes the id transform, joins the parts in their
-        /// numbered order and decrypts them.
+        /// Scans every barcode of one kind, checks the part count in each header, undoes the id
+        /// transform, joins the parts in their numbered order and decrypts them.
         /// </summary>
         private static string Contents(BarcodePrinter printer, Symbol symbol, BarcodeType type, string password)
         {
             BarcodeMaker maker = Field<BarcodeMaker>(printer, "barcodeMaker");
             var parts = new SortedDictionary<int, byte[]>();
+            var counts = new List<int>();
             bool zipped = false;
             for (int i = 0; i < Barcodes(printer).Count; i++)
             {
@@ -97,8 +98,10 @@ namespace Lorvolin.RapidConfiguration.Tests
                 Array.Copy(data, 4, id, 0, bodyOffset - 4);
                 CryptoUtils.EncryptDataById(data, bodyOffset, data.Length - 1, id);
                 parts.Add(data[3], data.Skip(bodyOffset).ToArray());
+                counts.Add(data[2]);
             }
             Assert.Equal(Enumerable.Range(1, parts.Count), parts.Keys);
+            Assert.All(counts, count => Assert.Equal(parts.Count, count));
             byte[] plain = (byte[])Call(new CryptoUtils(password, false), "Decrypt", parts.Values.SelectMany(p => p).ToArray());
             if (zipped)
             {

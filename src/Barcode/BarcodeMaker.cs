@@ -155,13 +155,13 @@ namespace Lorvolin.RapidConfiguration.Barcode
                 barcode.FullDataLen = barcodeLen;
                 barcode.ScaleMax = GetMaxPrintScale(barcodeLen);
                 barcode.Size = GetModuleCount(barcodeLen);
-                // Index PasswordBarcodeCount is this barcode's slot only because it was just
-                // appended after any password barcodes.
-                barcode.Picture = GetBarcodeImage(PasswordBarcodeCount);
+                // The count is set before the image, because GenerateData writes it into the
+                // password barcode's header.
                 if (barcodeType == BarcodeType.UserPassword)
                 {
                     PasswordBarcodeCount = 1;
                 }
+                barcode.Picture = GetBarcodeImage(barcodeList.Count - 1);
                 return;
             }
 
