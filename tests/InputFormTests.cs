@@ -171,6 +171,12 @@ namespace Lorvolin.RapidConfiguration.Tests
             Assert.False(data.Enabled);
             Assert.Null(data.ToJson(profile, JsonType.Barcode));
             Assert.Equal("[false]", data.ToJson(profile, JsonType.Save).ToString());
+
+            // A reused page names the table it is given now.
+            table.SetDataTable(DataTable.FromScheme(new SchemeTable { Name = "Switch", Title = "Relay" }));
+            Assert.Equal("Use Relay", use.Text);
+            table.SetDataTable(DataTable.FromScheme(new SchemeTable { Name = "Switch", Title = "Light" }));
+            Assert.Equal("Use Light", use.Text);
         }
     }
 }

@@ -105,8 +105,9 @@ namespace Lorvolin.RapidConfiguration.Profile
 			}
 			else
 			{
-				// Use {0} as table name
-				this.checkBoxUse.Text = String.Format(null, this.checkBoxUse.Text, this.inputTableData.SchemeData.Title);
+				// Use {0} as table name; the pattern comes from the resources, as the text already
+				// holds an earlier table's name.
+				this.checkBoxUse.Text = String.Format(null, this.myResources.GetString("checkBoxUse.Text"), this.inputTableData.SchemeData.Title);
 			}
 			this.checkBoxUse.Visible = this.inputTableData.ShowEnabled;
 
