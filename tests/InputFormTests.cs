@@ -178,5 +178,21 @@ namespace Lorvolin.RapidConfiguration.Tests
             table.SetDataTable(DataTable.FromScheme(new SchemeTable { Name = "Switch", Title = "Light" }));
             Assert.Equal("Use Light", use.Text);
         }
+
+        [Fact]
+        public void FormBuiltGroupByGroupStopsWhenItsPageIsDisposed()
+        {
+            var table = new InputTableControl(profile.DataTables[0]) { UseTimerForMakingControls = true };
+            var contents = TestSupport.Field<Panel>(table, "panelContents");
+            table.InitInputForm();
+            table.Dispose();
+
+            for (int i = 0; i < 15; i++)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                System.Threading.Thread.Sleep(100);
+            }
+            Assert.Empty(contents.Controls);
+        }
     }
 }

@@ -17,6 +17,10 @@ namespace Lorvolin.RapidConfiguration.Profile
       {
         components.Dispose();
       }
+      if (disposing && (makingGroupTimer != null))
+      {
+        makingGroupTimer.Dispose();
+      }
       base.Dispose(disposing);
     }
 

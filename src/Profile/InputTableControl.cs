@@ -150,6 +150,8 @@ namespace Lorvolin.RapidConfiguration.Profile
 			else
 			{
 				this.makingGroupIndex = 0;
+				// A build still running for an earlier table is stopped before the new one starts.
+				this.makingGroupTimer?.Dispose();
 				this.makingGroupTimer = new Timer();
 				this.makingGroupTimer.Tick += (obj, events) => 
 					{
