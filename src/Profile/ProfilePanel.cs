@@ -532,16 +532,17 @@ namespace Lorvolin.RapidConfiguration.Profile
       do {
         try
         {
-          // Any result other than an exception returns at once; an exception puts back the
-          // stripped name and shows the dialog again.
+          // Any result other than an exception returns at once; an exception drops the name and
+          // shows the dialog again, and one without a name gives Cancel.
           dlgResult = saveFileDialog.ShowDialog(MainFrame.Me);
           return dlgResult;
         }
         catch (Exception ex)
         {
+          dlgResult = orgFileName.Length > 0 ? DialogResult.Retry : DialogResult.Cancel;
+          orgFileName = String.Empty;
           saveFileDialog.FileName = orgFileName;
           LOG.Error("Invalid file name", ex);
-          dlgResult = DialogResult.Retry;
           continue;
         }
       } while (DialogResult.Retry == dlgResult);
