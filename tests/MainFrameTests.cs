@@ -123,6 +123,25 @@ namespace Lorvolin.RapidConfiguration.Tests
         }
 
         [Fact]
+        public void BarcodeShowsNothingWhenTheNamedProfileCannotBeSaved()
+        {
+            string file = SavedProfile("gone.db3");
+            frame.SelectMenu(MenuType.Profile, file);
+            var ssid = All<InputItemControl>(profilePanel).First(i => i.InputItemData.SchemeData.Name == "SSID");
+            Field<TextBox>(ssid, "textBox").Text = "edited";
+            Directory.Delete(Path.GetDirectoryName(file), true);
+            string title = null;
+
+            Answer("OK", d => title = d.Text);
+            Call(profilePanel, "buttonBarcode_Click", null, null);
+
+            Assert.Equal("Saving failed", title);
+            // No barcodes were made: the input form stays, and leaving it asks about the edit.
+            Assert.Null(Field<Barcode.BarcodeMaker>(Field<Barcode.BarcodePrinter>(Field<Barcode.BarcodePanel>(profilePanel, "barcodePanel"), "barcodePrinter"), "barcodeMaker"));
+            Assert.True(Field<InputPanel>(profilePanel, "inputPanel").IsDirty());
+        }
+
+        [Fact]
         public void PasswordDialogHandsBackWhatWasTyped()
         {
             using (var dialog = new PasswordDialog(null))

@@ -571,11 +571,15 @@ namespace Lorvolin.RapidConfiguration.Profile
 
     private void buttonBarcode_Click(object sender, EventArgs e)
     {
-      // A named profile is written to its file before barcodes are shown; an unnamed one is only
-      // committed from the form.
+      // A named profile is written to its file before barcodes are shown, and a failed save
+      // keeps the input view; an unnamed one is only committed from the form.
       if (ProfileFullName != null)
       {
         buttonSave_Click(sender, e);
+        if (inputPanel.InputDataChanged)
+        {
+          return;
+        }
       }
       else
       {
