@@ -177,14 +177,14 @@ namespace Lorvolin.RapidConfiguration.Common
             JsonArray view = new JsonArray();
             try
             {
+                // A table the scheme has no entry for gets null here, and its values are read as
+                // text. The lookup comes before the command, which only the using block disposes.
+                var binaryList = SchemeManager.Scheme.BinaryTables[tableName] as List<string>;
                 // The table name is formatted into the SQL text because identifiers can't be bound
                 // as parameters. The names come from the file's own table list or the profile's
                 // keys.
                 var command = new SQLiteCommand(string.Format(CultureInfo.CurrentCulture,
                     Resources.SqlQueryAllRows, tableName), this.sqlConnection);
-                // This throws if the scheme has no entry for the table; the exception is caught
-                // below, and an empty array is returned instead of a partial one.
-                var binaryList = SchemeManager.Scheme.BinaryTables[tableName] as List<string>;
                 using (command)
                 {
                     using (var reader = command.ExecuteReader(CommandBehavior.Default))
