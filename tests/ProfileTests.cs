@@ -81,26 +81,40 @@ namespace Lorvolin.RapidConfiguration.Tests
             Assert.Equal("0", network["DHCP"]);
         }
 
-        [Fact]
-        public void DatabaseWithATableTheSchemeLacksLoadsTheRest()
+        private static string Database(string sql)
         {
-            string dir = TestSupport.NewFolder();
-            string file = Path.Combine(dir, "p.db3");
+            string file = Path.Combine(TestSupport.NewFolder(), "p.db3");
             var builder = new System.Data.SQLite.SQLiteConnectionStringBuilder { DataSource = file };
             using (var connection = new System.Data.SQLite.SQLiteConnection(builder.ToString()))
             {
                 connection.Open();
                 using (var command = connection.CreateCommand())
                 {
-                    command.CommandText = "CREATE TABLE Unknown (ITEM_NAME TEXT, ITEM_VALUE TEXT); INSERT INTO Unknown VALUES ('X', 'y');"
-                        + "CREATE TABLE Network (ITEM_NAME TEXT, ITEM_VALUE TEXT); INSERT INTO Network VALUES ('SSID', 'lab');";
+                    command.CommandText = sql;
                     command.ExecuteNonQuery();
                 }
             }
+            return file;
+        }
+
+        [Fact]
+        public void DatabaseWithATableTheSchemeLacksLoadsTheRest()
+        {
+            string file = Database("CREATE TABLE Unknown (ITEM_NAME TEXT, ITEM_VALUE TEXT); INSERT INTO Unknown VALUES ('X', 'y');"
+                + "CREATE TABLE Network (ITEM_NAME TEXT, ITEM_VALUE TEXT); INSERT INTO Network VALUES ('SSID', 'lab');");
 
             ProfileData loaded = FileManager.LoadProfile(file, null);
 
             Assert.Equal("lab", TestSupport.Item(loaded, "SSID").InputData);
+        }
+
+        [Fact]
+        public void DatabaseThatCannotBeReadWholeDoesNotLoad()
+        {
+            string file = Database("CREATE TABLE Network (ITEM_NAME TEXT, ITEM_VALUE TEXT); INSERT INTO Network VALUES ('SSID', 'lab');"
+                + "INSERT INTO Network VALUES ('PASSPHRASE', NULL); INSERT INTO Network VALUES ('SECURITY', 'WPA2');");
+
+            Assert.Null(FileManager.LoadProfile(file, null));
         }
 
         [Fact]

@@ -114,7 +114,7 @@ namespace Lorvolin.RapidConfiguration.Common
         /// Load profile from database file
         /// </summary>
         /// <param name="dbFile">profile file</param>
-        /// <returns>profile, or null if failed</returns>
+        /// <returns>profile, or null if the file holds no table; a read error throws</returns>
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
         internal JsonObject LoadDatabase2Json(string dbFile)
         {
@@ -147,8 +147,8 @@ namespace Lorvolin.RapidConfiguration.Common
 
                 this.CloseConnection();
 
-                // A file with no tables at all counts as a failure and returns null, the same as
-                // an exception.
+                // A file with no tables at all counts as a failure and returns null; an exception
+                // goes on to the caller.
                 if (metaData.Count > 0)
                 {
                     return metaData;
@@ -160,9 +160,8 @@ namespace Lorvolin.RapidConfiguration.Common
             catch (Exception)
             {
                 LOG.ErrorFormat("Failed to load the database profile {0}", this.dbFileName);
+                throw;
             }
-
-            return null;
         }
 
         /// <summary>
@@ -212,7 +211,9 @@ namespace Lorvolin.RapidConfiguration.Common
             }
             catch (Exception)
             {
+                // A table that can't be read whole fails the load, rather than leaving it short.
                 LOG.ErrorFormat("Failed to load table: {0}", tableName);
+                throw;
             }
 
             return view;
