@@ -66,6 +66,20 @@ namespace Lorvolin.RapidConfiguration.Tests
         }
 
         [Fact]
+        public void RebuiltListKeepsNoRowOfAProfileNoLongerListed()
+        {
+            string file = Saved("dropped.json");
+            RecentControl row = Row(file);
+            // Dropped with no notice yet, as the trim to 60 profiles does for a second.
+            RecentManager.Me.DelRecentProfile(row.ProfileId);
+
+            RecentManager.Me.ProfilesListChanged = true;
+            panel.LoadRecentProfiles();
+
+            Assert.DoesNotContain(All<RecentControl>(panel), r => r.Text == file);
+        }
+
+        [Fact]
         public void ListReadsTheProfileFolderAndDropsFilesThatAreGone()
         {
             string managed = Path.Combine(FileManager.ProfileDir, "managed.json");

@@ -64,6 +64,17 @@ namespace Lorvolin.RapidConfiguration.Recent
             {
                 NewProfile(profiles[i], i, profiles.Length - i);
             }
+            // The listed profiles now fill the first rows. Rows past them hold profiles that are no
+            // longer listed, and are emptied for reuse as HideRecent does.
+            for (int i = profiles.Length; i < panelContents.Controls.Count; i++)
+            {
+                tempRecentCtrl = (RecentControl)panelContents.Controls[i];
+                tempRecentCtrl.LineNumber = -1;
+                tempRecentCtrl.Text = "";
+                tempRecentCtrl.ProfileId = "";
+                tempRecentCtrl.Visible = false;
+            }
+            tempRecentCtrl = null;
             UpdateViews();
         }
 
