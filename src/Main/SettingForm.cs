@@ -321,12 +321,12 @@ namespace Lorvolin.RapidConfiguration.Main
             {
                 path = textBoxLogViewer.Text;
                 // An empty or missing viewer path falls back to the default viewer, with the log
-                // file as the argument.
+                // file as the argument, quoted so a path with spaces stays one argument.
                 if (CryptoUtils.IsEmpty(path) || !File.Exists(path))
                 {
                     path = LoggingManager.GetDefaultLogViewer();
                 }
-                Process.Start(path, LoggingManager.GetLogFile());
+                Process.Start(path, "\"" + LoggingManager.GetLogFile() + "\"");
             }
             catch (Exception ex)
             {
