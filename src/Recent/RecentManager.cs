@@ -374,7 +374,9 @@ namespace Lorvolin.RapidConfiguration.Recent
             List<string> waste = new List<string>();
             try
             {
-                foreach (var obj in otherProfiles)
+                // A copy is walked, because trimming to RecentFileMaxCount can drop an outside
+                // entry from otherProfiles during the walk.
+                foreach (var obj in otherProfiles.ToList())
                 {
                     string file = (string)obj.Value;
                     if (file.IsEmpty() || !File.Exists(file))
