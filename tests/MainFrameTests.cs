@@ -33,6 +33,18 @@ namespace Lorvolin.RapidConfiguration.Tests
             return file;
         }
 
+        /// <summary>
+        /// A saved profile opened in the profile view, with "edited" typed into its SSID.
+        /// </summary>
+        private string OpenedWithSsidEdited(string name)
+        {
+            string file = SavedProfile(name);
+            frame.SelectMenu(MenuType.Profile, file);
+            var ssid = All<InputItemControl>(profilePanel).First(i => i.InputItemData.SchemeData.Name == "SSID");
+            Field<TextBox>(ssid, "textBox").Text = "edited";
+            return file;
+        }
+
         private static string Ssid(ProfilePanel panel)
         {
             return Item(Field<ProfileData>(panel, "inputProfileData"), "SSID").InputData;
@@ -112,10 +124,7 @@ namespace Lorvolin.RapidConfiguration.Tests
         [Fact]
         public void SaveWritesTheEditedProfileToItsFile()
         {
-            string file = SavedProfile("edit.db3");
-            frame.SelectMenu(MenuType.Profile, file);
-            var ssid = All<InputItemControl>(profilePanel).First(i => i.InputItemData.SchemeData.Name == "SSID");
-            Field<TextBox>(ssid, "textBox").Text = "edited";
+            string file = OpenedWithSsidEdited("edit.db3");
 
             Call(profilePanel, "buttonSave_Click", null, null);
 
@@ -125,10 +134,7 @@ namespace Lorvolin.RapidConfiguration.Tests
         [Fact]
         public void BarcodeShowsNothingWhenTheNamedProfileCannotBeSaved()
         {
-            string file = SavedProfile("gone.db3");
-            frame.SelectMenu(MenuType.Profile, file);
-            var ssid = All<InputItemControl>(profilePanel).First(i => i.InputItemData.SchemeData.Name == "SSID");
-            Field<TextBox>(ssid, "textBox").Text = "edited";
+            string file = OpenedWithSsidEdited("gone.db3");
             Directory.Delete(Path.GetDirectoryName(file), true);
             string title = null;
 
