@@ -118,11 +118,11 @@ namespace Lorvolin.RapidConfiguration.Barcode
                 ? ZipData(contents, out zipResult)
                 : Encoding.UTF8.GetBytes(contents);
 
-            commonHeader[1] = (byte)barcodeType;
-            commonHeader[1] |= (byte)(zipResult ? HeaderMaskZip : 0);
+            commonHeader[OffsetType] = (byte)barcodeType;
+            commonHeader[OffsetType] |= (byte)(zipResult ? HeaderMaskZip : 0);
             // Reads PasswordBarcodeCount, so for the password set itself this flag is still clear.
-            commonHeader[1] |= (byte)(HasPasswordBarcode ? HeaderMaskQrPass : 0);
-            commonHeader[1] |= (byte)(UseMicroHeader ? HeaderMaskMicroId : 0);
+            commonHeader[OffsetType] |= (byte)(HasPasswordBarcode ? HeaderMaskQrPass : 0);
+            commonHeader[OffsetType] |= (byte)(UseMicroHeader ? HeaderMaskMicroId : 0);
 
             using (var encrypted = new MemoryStream())
             {

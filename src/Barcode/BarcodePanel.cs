@@ -367,8 +367,8 @@ namespace Lorvolin.RapidConfiguration.Barcode
             if (this.Size.Width + (SideEdge * 2) > this.Size.Height)
             {
                 // 横に長いので高さ優先。
-                Size bc = new Size((int)(rowh * 0.7070707f), rowh);
-                // 0.7070707 is the width-to-height ratio used for A4 paper. A 400 px row gives a
+                Size bc = new Size((int)(rowh * BarcodePrinter.PrintAspect), rowh);
+                // PrintAspect is the width-to-height ratio used for A4 paper. A 400 px row gives a
                 // 282 px wide column, fixed as Absolute so the table keeps it.
                 this.tableLayoutPanelAll.ColumnStyles[posr.Column]
                     = new ColumnStyle(SizeType.Absolute, bc.Width);
@@ -377,7 +377,7 @@ namespace Lorvolin.RapidConfiguration.Barcode
             else
             {
                 // 縦に長いので横幅優先。
-                Size bc = new Size(colw, (int)(colw / 0.7070707f));
+                Size bc = new Size(colw, (int)(colw / BarcodePrinter.PrintAspect));
                 // The height comes from the width with the same ratio. A 300 px column gives a 424
                 // px tall row.
                 this.tableLayoutPanelAll.RowStyles[posr.Row]

@@ -367,7 +367,7 @@ namespace Lorvolin.RapidConfiguration.Common
             // A "file" marker means the value is Base64 to be stored as a blob. Invalid Base64
             // throws FormatException, which aborts the table and the whole save.
             if ((recordData.Count == 3) &&
-                CryptoUtils.EqualsIgnoreCase("file", (string)recordData[2]))
+                CryptoUtils.EqualsIgnoreCase(SchemeItem.JsonItemFileType, (string)recordData[2]))
             {
                 var paramVal = new SQLiteParameter(SqlParamVal, Convert.FromBase64String(data));
                 cmd.Parameters.Add(paramVal);

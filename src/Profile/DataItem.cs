@@ -25,8 +25,8 @@ namespace Lorvolin.RapidConfiguration.Profile {
             Collection<JsonArray> json_item = new Collection<JsonArray>();
 
             if (jsonType == JsonType.Database && this.SchemeData.MultiKey) {
-                Collection<String> item_names = new Collection<String>(SchemeData.Name.Split('|'));
-                Collection<String> item_values = new Collection<String>(InputData.Split('|'));
+                Collection<String> item_names = new Collection<String>(SchemeData.Name.Split(SchemeItem.MultiKeySeparator));
+                Collection<String> item_values = new Collection<String>(InputData.Split(SchemeItem.MultiKeySeparator));
 
                 for (int i = 0; i < item_names.Count; i++) {
                     String k_item_name = item_names[i];
@@ -69,13 +69,13 @@ namespace Lorvolin.RapidConfiguration.Profile {
         }
 
         private Boolean FillFromDbJsonForMultiKey(JsonArray item) {
-            var item_names = new Collection<String>(SchemeData.Name.Split('|'));
+            var item_names = new Collection<String>(SchemeData.Name.Split(SchemeItem.MultiKeySeparator));
 
             for (var i = 0; i < item_names.Count; i++) {
                 if (CryptoUtils.Equals(item_names[i], (String)item[0])) {
                     var item_values = new System.Collections.Generic.List<String>();
                     if (InputData != null && InputData.Length > 0) {
-                        item_values.AddRange(InputData.Split('|'));
+                        item_values.AddRange(InputData.Split(SchemeItem.MultiKeySeparator));
                     }
                     while (item_values.Count < item_names.Count) {
                         item_values.Add("");
@@ -85,7 +85,7 @@ namespace Lorvolin.RapidConfiguration.Profile {
 
                     String composed_input_data = item_values[0];
                     for (int j = 1; j < item_values.Count; j++) {
-                        composed_input_data += "|" + item_values[j];
+                        composed_input_data += SchemeItem.MultiKeySeparator + item_values[j];
                     }
                     InputData = composed_input_data;
 

@@ -322,13 +322,13 @@ namespace Lorvolin.RapidConfiguration.Profile {
             groupData.Title = RetrieveAttr(group, Properties.Resources.AttrTitle);
             groupData.Repeat = RetrieveBoolAttr(group, Properties.Resources.AttrRepeat);
             groupData.MinCount = RetrieveIntAttr(group, Properties.Resources.AttrMinCount, 0);
-            groupData.StartIndex = RetrieveIntAttr(group, Properties.Resources.AttrStartIndex, 1);
+            groupData.StartIndex = RetrieveIntAttr(group, Properties.Resources.AttrStartIndex, SchemeGroup.DefaultStartIndex);
             if (groupData.MinCount < 0) {
                 groupData.MinCount = 0;
-            } else if (groupData.MinCount > 30) {
-                groupData.MinCount = 30;
+            } else if (groupData.MinCount > SchemeGroup.CustomSubGroupMaxCount) {
+                groupData.MinCount = SchemeGroup.CustomSubGroupMaxCount;
             }
-            groupData.MaxCount = RetrieveIntAttr(group, Properties.Resources.AttrMaxCount, 5);
+            groupData.MaxCount = RetrieveIntAttr(group, Properties.Resources.AttrMaxCount, SchemeGroup.DefaultSubGroupMaxCount);
             // If the maximum is below the minimum the two are swapped; the maximum is clamped to
             // 30 afterwards, so e.g. min 40, max 10 becomes min 10, max 30.
             if (groupData.MaxCount < groupData.MinCount) {
@@ -336,8 +336,8 @@ namespace Lorvolin.RapidConfiguration.Profile {
                 groupData.MinCount = groupData.MaxCount;
                 groupData.MaxCount = temp;
             }
-            if (groupData.MaxCount > 30) {
-                groupData.MaxCount = 30;
+            if (groupData.MaxCount > SchemeGroup.CustomSubGroupMaxCount) {
+                groupData.MaxCount = SchemeGroup.CustomSubGroupMaxCount;
             }
 
             for (Int32 i = 0; i < group.ChildNodes.Count; i++) {
@@ -379,13 +379,13 @@ namespace Lorvolin.RapidConfiguration.Profile {
             itemData.MultiKey = RetrieveBoolAttr(item, Properties.Resources.AttrMultiKey);
             itemData.NoUnderSuffix = RetrieveBoolAttr(item, Properties.Resources.AttrNoUnderSuffix);
             itemData.NeedReboot = RetrieveBoolAttr(item, Properties.Resources.AttrReboot);
-            itemData.MinLength = RetrieveIntAttr(item, Properties.Resources.AttrMinLength, 0);
+            itemData.MinLength = RetrieveIntAttr(item, Properties.Resources.AttrMinLength, SchemeItem.DefaultMinLength);
             if (itemData.MinLength < 0) {
                 itemData.MinLength = 0;
-            } else if (itemData.MinLength > 1024) {
-                itemData.MinLength = 1024;
+            } else if (itemData.MinLength > SchemeItem.CustomMaxLength) {
+                itemData.MinLength = SchemeItem.CustomMaxLength;
             }
-            itemData.MaxLength = RetrieveIntAttr(item, Properties.Resources.AttrMaxLength, 64);
+            itemData.MaxLength = RetrieveIntAttr(item, Properties.Resources.AttrMaxLength, SchemeItem.DefaultMaxLength);
             // Same swap-then-clamp rule as group counts, with a 0 to 1024 range; min 2000, max 8
             // becomes min 8, max 1024.
             if (itemData.MaxLength < itemData.MinLength) {
@@ -393,14 +393,14 @@ namespace Lorvolin.RapidConfiguration.Profile {
                 itemData.MinLength = itemData.MaxLength;
                 itemData.MaxLength = temp;
             }
-            if (itemData.MaxLength > 1024) {
-                itemData.MaxLength = 1024;
+            if (itemData.MaxLength > SchemeItem.CustomMaxLength) {
+                itemData.MaxLength = SchemeItem.CustomMaxLength;
             }
-            itemData.MinValue = RetrieveIntAttr(item, Properties.Resources.AttrMinValue, 0);
+            itemData.MinValue = RetrieveIntAttr(item, Properties.Resources.AttrMinValue, SchemeItem.DefaultMinValue);
             if (itemData.MinValue > Int32.MaxValue) {
                 itemData.MinValue = Int32.MaxValue;
             }
-            itemData.MaxValue = RetrieveIntAttr(item, Properties.Resources.AttrMaxValue, 32767);
+            itemData.MaxValue = RetrieveIntAttr(item, Properties.Resources.AttrMaxValue, SchemeItem.DefaultMaxValue);
             if (itemData.MaxValue < itemData.MinValue) {
                 Int32 temp = itemData.MinValue;
                 itemData.MinValue = itemData.MaxValue;
