@@ -127,14 +127,14 @@ namespace Lorvolin.RapidConfiguration.Barcode
                 Width = height,
             };
 
-            ZXing.OneD.Code128Writer qrCodeWriter = new ZXing.OneD.Code128Writer();
+            ZXing.OneD.Code128Writer code128Writer = new ZXing.OneD.Code128Writer();
             System.Collections.Generic.Dictionary<ZXing.EncodeHintType, object> hints =
                                             new System.Collections.Generic.Dictionary<ZXing.EncodeHintType, object>();
             // Code set B covers all Base64 characters, so no switching between code sets is
             // needed.
             hints.Add(ZXing.EncodeHintType.CODE128_FORCE_CODESET_B, true);
             hints.Add(ZXing.EncodeHintType.MARGIN, 0);
-            var matrix = qrCodeWriter.encode(data4Code128, ZXing.BarcodeFormat.CODE_128, width, height, hints);
+            var matrix = code128Writer.encode(data4Code128, ZXing.BarcodeFormat.CODE_128, width, height, hints);
             return barcodeWriter.Write(matrix);
         }
     }

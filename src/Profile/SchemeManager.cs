@@ -160,19 +160,19 @@ namespace Lorvolin.RapidConfiguration.Profile {
                 String[] files = Directory.GetFiles(FileManager.SchemeDir, Properties.Resources.AllSchemeFilePattern, SearchOption.TopDirectoryOnly);
                 // Both lists are sorted by path so that, among files of one kind, later names
                 // override earlier ones in a stable way.
-                String[] conFiles = files.Where(f => langFilter.IsMatch(f)).OrderBy(f => f).ToArray();
+                String[] currentLanguageFiles = files.Where(f => langFilter.IsMatch(f)).OrderBy(f => f).ToArray();
 
                 langFilter = new Regex(Properties.Resources.LangSchemeFilePattern);
-                String[] lanFiles = files.Where(f => !langFilter.IsMatch(f)).OrderBy(f => f).ToArray();
+                String[] genericFiles = files.Where(f => !langFilter.IsMatch(f)).OrderBy(f => f).ToArray();
 
                 // Files that do not match the language pattern load first, then files for the
                 // current language, so language-specific definitions override generic ones of the
                 // same table name.
-                for (Int32 i = 0; i < lanFiles.Length; i++) {
-                    LoadSchecmeFile(lanFiles[i]);
+                for (Int32 i = 0; i < genericFiles.Length; i++) {
+                    LoadSchecmeFile(genericFiles[i]);
                 }
-                for (Int32 i = 0; i < conFiles.Length; i++) {
-                    LoadSchecmeFile(conFiles[i]);
+                for (Int32 i = 0; i < currentLanguageFiles.Length; i++) {
+                    LoadSchecmeFile(currentLanguageFiles[i]);
                 }
             } catch (Exception e) {
                 LOG.Warn("Failed to load external scheme files", e);
