@@ -81,7 +81,7 @@ namespace Lorvolin.RapidConfiguration.Profile
                 UpdateDepends();
                 foreach (InputItemControl item in items)
                 {
-                    item.SetInitSateDone();
+                    item.SetInitStateDone();
                     item.OptionEventHandler = (sender, e) => { UpdateDepends(); LayoutRows(); };
                 }
             }

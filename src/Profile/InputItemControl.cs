@@ -193,7 +193,7 @@ namespace Lorvolin.RapidConfiguration.Profile
         /// <summary>
         /// Sets the initial state done.
         /// </summary>
-        internal void SetInitSateDone()
+        internal void SetInitStateDone()
         {
             if (!initStateDone)
             {

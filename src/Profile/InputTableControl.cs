@@ -89,7 +89,7 @@ namespace Lorvolin.RapidConfiguration.Profile
 					// rebuilt.
 					if (this.inputTableData.DataGroups[this.inputTableData.DataGroups.Count - i].SchemeData.Repeat != inputData.DataGroups[inputData.DataGroups.Count - i].SchemeData.Repeat)
 					{
-						DestoryAllSubControls();
+						DestroyAllSubControls();
 						break;
 					}
 				}
@@ -124,7 +124,7 @@ namespace Lorvolin.RapidConfiguration.Profile
 		}
 
 
-		private void DestoryAllSubControls()
+		private void DestroyAllSubControls()
 		{
 			for (int i = panelContents.Controls.Count - 1; i >= 0; i--)
 			{

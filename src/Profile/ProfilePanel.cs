@@ -25,7 +25,7 @@ namespace Lorvolin.RapidConfiguration.Profile
         barcodePanel.DataFileName = value;
         // In barcode view Save is shown only for an unnamed profile; in input view Save As is
         // shown only once the profile has a name. The blank form also counts as barcode view here.
-        if (BarcoeShowing)
+        if (BarcodeShowing)
         {
           buttonSave.Visible = profileFullName == null;
         }
@@ -38,7 +38,7 @@ namespace Lorvolin.RapidConfiguration.Profile
 
     private ProfileData inputProfileData = null;
 
-    private Color defaultFileNameLableColor; // ファイル名ラベルの背景色
+    private Color defaultFileNameLabelColor; // ファイル名ラベルの背景色
     private String defaultNotSavedFileName; // 未保存ファイルのファイル名
     // メッセージボックス表示文言読み込みのためにResourceMangerをメンバとして定義しておく
     private ComponentResourceManager myResources;
@@ -53,7 +53,7 @@ namespace Lorvolin.RapidConfiguration.Profile
     /// True for the blank form too, so CanExit and the ProfileFullName setter treat it like the
     /// barcode view.
     /// </summary>
-    private bool BarcoeShowing { get { return tableLayoutPanel.Visible || barcodePanel.Visible; } }
+    private bool BarcodeShowing { get { return tableLayoutPanel.Visible || barcodePanel.Visible; } }
 
     /// <summary>
     /// exitイベントを登録するイベントハンドラ。
@@ -71,7 +71,7 @@ namespace Lorvolin.RapidConfiguration.Profile
 
       // Captured from the designer values before anything changes them; the designer text is the
       // placeholder name for unsaved profiles.
-      defaultFileNameLableColor = labelFileName.ForeColor;
+      defaultFileNameLabelColor = labelFileName.ForeColor;
       defaultNotSavedFileName = labelFileName.Text;
       saveFileDialog.InitialDirectory = FileManager.ProfileDir;
 
@@ -123,7 +123,7 @@ namespace Lorvolin.RapidConfiguration.Profile
       }
 
       labelFileName.Text = FileManager.GetProfileNameWithoutExtension(ProfileFullName);
-      labelFileName.ForeColor = defaultFileNameLableColor;
+      labelFileName.ForeColor = defaultFileNameLabelColor;
       // The Save As dialog starts from the loaded file's folder, name and type.
       saveFileDialog.InitialDirectory = System.IO.Path.GetDirectoryName(ProfileFullName);
       saveFileDialog.FileName = labelFileName.Text;
@@ -351,7 +351,7 @@ namespace Lorvolin.RapidConfiguration.Profile
       // asks only from the input view after the first show, because the Barcode button has already
       // saved it. No is the default button.
       if ((ProfileFullName == null && (inputPanel.HasInputData() || barcodePanel.Visible)) ||
-          (ProfileFullName != null && false == BarcoeShowing && false == firstShow && inputPanel.IsDirty()))
+          (ProfileFullName != null && false == BarcodeShowing && false == firstShow && inputPanel.IsDirty()))
       {
         if (DialogResult.Yes != MessageBox.Show(this,
                                         myResources.GetString("ConfirmDiscardMessage"),
@@ -503,7 +503,7 @@ namespace Lorvolin.RapidConfiguration.Profile
           // Taking on the new name also updates button visibility through the setter.
           ProfileFullName = saveFileDialog.FileName;
           labelFileName.Text = FileManager.GetProfileNameWithoutExtension(ProfileFullName);
-          labelFileName.ForeColor = defaultFileNameLableColor;
+          labelFileName.ForeColor = defaultFileNameLabelColor;
           inputPanel.InputDataChanged = false;
           break;
         case SaveProfileResult.Failed:

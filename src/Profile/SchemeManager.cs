@@ -112,10 +112,10 @@ namespace Lorvolin.RapidConfiguration.Profile {
             // The internal load clears the tables and binary lists, so it must come first;
             // external files then replace same-named tables or append new ones.
             LoadInternalSchemeFile();
-            LoadExternalSchecmeFiles();
+            LoadExternalSchemeFiles();
             // Must run after both loads and before sorting, so the default order reflects file
             // order, including tables added by external files.
-            SaveDefualtStagingOrder();
+            SaveDefaultStagingOrder();
             SortSchemeTables();
             MonitorSchemeFiles();
         }
@@ -153,7 +153,7 @@ namespace Lorvolin.RapidConfiguration.Profile {
         /// then files for the current language.
         /// </summary>
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
-        private void LoadExternalSchecmeFiles() {
+        private void LoadExternalSchemeFiles() {
             try {
                 ComponentResourceManager resource = new ComponentResourceManager(typeof(ProfilePanel));
                 Regex langFilter = new Regex(resource.GetString("SchemeFilePattern"));
@@ -169,17 +169,17 @@ namespace Lorvolin.RapidConfiguration.Profile {
                 // current language, so language-specific definitions override generic ones of the
                 // same table name.
                 for (Int32 i = 0; i < genericFiles.Length; i++) {
-                    LoadSchecmeFile(genericFiles[i]);
+                    LoadSchemeFile(genericFiles[i]);
                 }
                 for (Int32 i = 0; i < currentLanguageFiles.Length; i++) {
-                    LoadSchecmeFile(currentLanguageFiles[i]);
+                    LoadSchemeFile(currentLanguageFiles[i]);
                 }
             } catch (Exception e) {
                 LOG.Warn("Failed to load external scheme files", e);
             }
         }
 
-        private void SaveDefualtStagingOrder() {
+        private void SaveDefaultStagingOrder() {
             StringBuilder defOrder = new StringBuilder();
             for (Int32 i = 0; i < SchemeTables.Count; i++) {
                 SchemeTable table = SchemeTables[i];
@@ -229,7 +229,7 @@ namespace Lorvolin.RapidConfiguration.Profile {
         /// Load a scheme XML file
         /// </summary>
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
-        private Boolean LoadSchecmeFile(String file) {
+        private Boolean LoadSchemeFile(String file) {
             Boolean success = false;
             try {
                 XmlDocument doc = new XmlDocument();

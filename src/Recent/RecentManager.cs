@@ -268,7 +268,7 @@ namespace Lorvolin.RapidConfiguration.Recent
                 {
                     // The index is -1 because the caller only needs the key and file to remove a
                     // trimmed entry.
-                    AnsyncNotifyProfileEvent(last, RecentEventType.Delete, -1);
+                    AsyncNotifyProfileEvent(last, RecentEventType.Delete, -1);
                 }
 
                 ProfilesListChanged = true;
@@ -279,7 +279,7 @@ namespace Lorvolin.RapidConfiguration.Recent
         {
             if (RecentEventHandler != null)
             {
-                AnsyncNotifyProfileEvent(info, oldIndex < 0 ? RecentEventType.New : RecentEventType.Open, oldIndex);
+                AsyncNotifyProfileEvent(info, oldIndex < 0 ? RecentEventType.New : RecentEventType.Open, oldIndex);
             }
             else
             {
@@ -292,7 +292,7 @@ namespace Lorvolin.RapidConfiguration.Recent
 
         internal event EventHandler<ProfileEventArgs> RecentEventHandler;
 
-        private void AnsyncNotifyProfileEvent(KeyValuePair<FileInfo, string> info, RecentEventType eventType, int oldIndex)
+        private void AsyncNotifyProfileEvent(KeyValuePair<FileInfo, string> info, RecentEventType eventType, int oldIndex)
         {
             ProfileEventArgs notice = new ProfileEventArgs(eventType);
             notice.FileDetail = info;

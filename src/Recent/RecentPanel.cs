@@ -202,7 +202,7 @@ namespace Lorvolin.RapidConfiguration.Recent
             UpdateViews();
         }
 
-        private void BringTopRecent(KeyValuePair<FileInfo, string> defail, int index)
+        private void BringTopRecent(KeyValuePair<FileInfo, string> detail, int index)
         {
             int lastIndex = panelContents.Controls.Count;
             // An index past the rows is ignored, and a row that holds another profile forces a
@@ -210,13 +210,13 @@ namespace Lorvolin.RapidConfiguration.Recent
             if (index >= panelContents.Controls.Count) return;
 
             tempRecentCtrl = (RecentControl)panelContents.Controls[index];
-            if (!CryptoUtils.Equals(tempRecentCtrl.ProfileId, defail.Value))
+            if (!CryptoUtils.Equals(tempRecentCtrl.ProfileId, detail.Value))
             {
                 RecentManager.Me.ProfilesListChanged = true; //Force update list.
                 return;
             }
 
-            tempRecentCtrl.LastWriteTime = defail.Key.LastWriteTime;
+            tempRecentCtrl.LastWriteTime = detail.Key.LastWriteTime;
             tempRecentCtrl.LineNumber = 1;
             panelContents.Controls.SetChildIndex(tempRecentCtrl, lastIndex - 1);
             // After the move, indices index..lastIndex-2 hold the rows that were above the opened
@@ -226,9 +226,9 @@ namespace Lorvolin.RapidConfiguration.Recent
                 ((RecentControl)panelContents.Controls[i]).LineNumber++;
             }
         }
-        private void AddNewRecent(KeyValuePair<FileInfo, string> defail)
+        private void AddNewRecent(KeyValuePair<FileInfo, string> detail)
         {
-            NewProfile(defail, panelContents.Controls.Count, 1);
+            NewProfile(detail, panelContents.Controls.Count, 1);
 
             // Every row except the top, newly placed one moves down a line.
             for (int i = 0; i < panelContents.Controls.Count - 1; i++)
@@ -239,13 +239,13 @@ namespace Lorvolin.RapidConfiguration.Recent
             UpdateViews();
         }
 
-        private void NewProfile(KeyValuePair<FileInfo, string> defail, int index, int line)
+        private void NewProfile(KeyValuePair<FileInfo, string> detail, int index, int line)
         {
             // The count is reset to zero only by LoadRecentProfiles, so each call adds one visible
             // row.
             ProfilesCount++;
 
-            tempRecentCtrl = FindExistRecentControl(defail);
+            tempRecentCtrl = FindExistRecentControl(detail);
             if (tempRecentCtrl == null)
             {
                 tempRecentCtrl = new RecentControl();
@@ -254,15 +254,15 @@ namespace Lorvolin.RapidConfiguration.Recent
                 tempRecentCtrl.NotifyAccessProfile += profileEventhandler;
                 panelContents.Controls.Add(tempRecentCtrl);
             }
-            if (!CryptoUtils.EqualsIgnoreCase(tempRecentCtrl.ProfileId, defail.Value))
+            if (!CryptoUtils.EqualsIgnoreCase(tempRecentCtrl.ProfileId, detail.Value))
             {
-                tempRecentCtrl.Text = defail.Key.FullName;
-                tempRecentCtrl.ProfileId = defail.Value;
+                tempRecentCtrl.Text = detail.Key.FullName;
+                tempRecentCtrl.ProfileId = detail.Value;
             }
 
             tempRecentCtrl.TabIndex = line;
             tempRecentCtrl.LineNumber = line;
-            tempRecentCtrl.LastWriteTime = defail.Key.LastWriteTime;
+            tempRecentCtrl.LastWriteTime = detail.Key.LastWriteTime;
 
             tempRecentCtrl.Visible = true;
             panelContents.Controls.SetChildIndex(tempRecentCtrl, index);
