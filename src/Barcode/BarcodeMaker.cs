@@ -260,7 +260,7 @@ namespace Lorvolin.RapidConfiguration.Barcode
         private static byte[] ZipData(string contents, out bool zipResult)
         {
             var tmpBuff = Encoding.UTF8.GetBytes(contents);
-            var result = tmpBuff;
+            byte[] result;
             using (var outputStream = new MemoryStream())
             {
                 ZipData(tmpBuff, outputStream);

@@ -286,7 +286,7 @@ namespace Lorvolin.RapidConfiguration.Barcode
             printEdgeY = PrintEdgeY * ratio;
 
             // Print area
-            printAreaSize = (SizeF)printBounds.Size;
+            printAreaSize = printBounds.Size;
 
             // Initialized
             printAreaInited = true;
@@ -314,7 +314,7 @@ namespace Lorvolin.RapidConfiguration.Barcode
                 (barcodeMaker.HasPasswordBarcode ? 1 : 0);
             // The page shown to the user skips the password page, so the password page becomes 0
             // and the barcode pages become 1..N.
-            int barcodesCounts = (int)PageCount -
+            int barcodesCounts = PageCount -
                 (barcodeMaker.HasPasswordBarcode ? 1 : 0);
 
             // Log for drawing

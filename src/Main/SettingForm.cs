@@ -145,8 +145,7 @@ namespace Lorvolin.RapidConfiguration.Main
 			arrowButtonUp.UpArrow = true;
 			arrowButtonDown.HorizontalArrow = false;
 			arrowButtonDown.UpArrow = false;
-			SchemeManager sman = SchemeManager.Scheme;
-			foreach (SchemeTable table in sman.SchemeTables) {
+			foreach (SchemeTable table in SchemeManager.Scheme.SchemeTables) {
 				listBoxTables.Items.Add (table);
 			}
 			// Nothing is selected yet (index -1), so both arrows start disabled.

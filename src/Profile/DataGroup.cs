@@ -39,14 +39,12 @@ namespace Lorvolin.RapidConfiguration.Profile {
             if (top && group.Repeat) {
                 while (data_group.SubGroups.Count < group.MaxCount) {
                     DataGroup sub = data_group.CreateSubGroup();
-                    bool bCan = data_group.SubGroups.Count <= group.MinCount;
-                    sub.CanInput = bCan;
+                    sub.CanInput = data_group.SubGroups.Count <= group.MinCount;
                 }
             }
 
             for (var i = 0; i < group.SchemeItems.Count; i++) {
-                DataItem item = new DataItem(group.SchemeItems[i]);
-                data_group.DataItems.Add(item);
+                data_group.DataItems.Add(new DataItem(group.SchemeItems[i]));
             }
 
             return data_group;
@@ -70,8 +68,7 @@ namespace Lorvolin.RapidConfiguration.Profile {
                 if (sub_group_jsons[j] != null) {
                     if (jsonType == JsonType.Database) {
                         for (int k = 0; k < sub_group_jsons[j].Count; k++) {
-                            JsonValue dv = sub_group_jsons[j][k];
-                            group_json.Add(dv);
+                            group_json.Add(sub_group_jsons[j][k]);
                         }
                     } else {
                         group_json.Add(sub_group_jsons[j]);
@@ -92,8 +89,7 @@ namespace Lorvolin.RapidConfiguration.Profile {
                     }
 
                     for (int j = 0; j < items.Count; j++) {
-                        JsonArray item = items[j];
-                        group_json.Add(item);
+                        group_json.Add(items[j]);
                     }
                 }
             }

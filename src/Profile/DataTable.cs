@@ -35,8 +35,7 @@ namespace Lorvolin.RapidConfiguration.Profile
             ret.SchemeData = table;
             for (int i = 0; i < table.SchemeGroups.Count; i++)
             {
-                DataGroup group = DataGroup.FromScheme(table.SchemeGroups[i], true);
-                ret.DataGroups.Add(group);
+                ret.DataGroups.Add(DataGroup.FromScheme(table.SchemeGroups[i], true));
             }
             ret.Enabled = table.UseForBarcode;
             // A table with no scheme groups has nothing to fill, so ShowEnabled is set only in
@@ -59,8 +58,7 @@ namespace Lorvolin.RapidConfiguration.Profile
             JsonArray ret = new JsonArray();
             if (jsonType == JsonType.Save)
             {
-                JsonPrimitive val = new JsonPrimitive(Enabled);
-                ret.Add(val);
+                ret.Add(new JsonPrimitive(Enabled));
             }
             for (int i = 0; i < DataGroups.Count; i++)
             {
@@ -73,8 +71,7 @@ namespace Lorvolin.RapidConfiguration.Profile
                 {
                     for (int j = 0; j < json.Count; j++)
                     {
-                        JsonValue val = json[j];
-                        ret.Add(val);
+                        ret.Add(json[j]);
                     }
                 }
                 else

@@ -520,17 +520,14 @@ namespace Lorvolin.RapidConfiguration.Profile
         /// <returns>System.String.</returns>
         internal string RetrieveInput()
         {
-            string val = null;
-
             // ignored no data
             if (IgnoreInput)
             {
                 // Hidden items give no data, so HasInputData is false for them.
-                return val;
+                return null;
             }
 
-            val = RetrieveInputForce();
-            return val;
+            return RetrieveInputForce();
         }
 
         /// <summary>

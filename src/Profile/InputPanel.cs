@@ -196,9 +196,8 @@ namespace Lorvolin.RapidConfiguration.Profile
                     InputTableControl table = (InputTableControl)pageCtrl.Controls[j];
                     if (table.InputFormInited)
                     {
-                        bool datachanged = table.SaveInputData();
                         // The |= keeps earlier changes flagged when a later save reports none.
-                        this.InputDataChanged |= datachanged;
+                        this.InputDataChanged |= table.SaveInputData();
                     }
                 }
             }

@@ -32,8 +32,7 @@ namespace Lorvolin.RapidConfiguration.Profile
             ProfileData ret = new ProfileData();
             for (int i = 0; i < SchemeManager.Scheme.SchemeTables.Count; i++)
             {
-                SchemeTable table = SchemeManager.Scheme.SchemeTables[i];
-                ret.DataTables.Add(DataTable.FromScheme(table));
+                ret.DataTables.Add(DataTable.FromScheme(SchemeManager.Scheme.SchemeTables[i]));
             }
             return ret;
         }

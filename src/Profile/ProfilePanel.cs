@@ -456,14 +456,13 @@ namespace Lorvolin.RapidConfiguration.Profile
         return DialogResult.Ignore;
       }
 
-      DialogResult dlg = DialogResult.OK;
       if (null == passwordDialog)
       {
         // Created once and reused, and lastEncPassword changes only when the dialog returns OK.
         passwordDialog = new PasswordDialog(this);
       }
       passwordDialog.SetPasswordType((isOpen) ? PasswordType.DecryptSqlDb : PasswordType.EncryptSqlDb);
-      dlg = passwordDialog.Show(lastEncPassword);
+      DialogResult dlg = passwordDialog.Show(lastEncPassword);
       if (DialogResult.OK == dlg)
       {
         lastEncPassword = passwordDialog.Password;
@@ -534,8 +533,7 @@ namespace Lorvolin.RapidConfiguration.Profile
         {
           // Any result other than an exception returns at once; an exception drops the name and
           // shows the dialog again, and one without a name gives Cancel.
-          dlgResult = saveFileDialog.ShowDialog(MainFrame.Me);
-          return dlgResult;
+          return saveFileDialog.ShowDialog(MainFrame.Me);
         }
         catch (Exception ex)
         {

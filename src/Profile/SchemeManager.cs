@@ -527,8 +527,7 @@ namespace Lorvolin.RapidConfiguration.Profile {
                     list.Insert(0, VALUE_EMPTY);
                 }
                 for (Int32 i = 0; i < list.Count; i++) {
-                    String option = list[i];
-                    schemeItem.Options.Add(option);
+                    schemeItem.Options.Add(list[i]);
                 }
             }
             String vals = RetrieveAttr(node, Properties.Resources.AttrOptionValues);
@@ -541,8 +540,7 @@ namespace Lorvolin.RapidConfiguration.Profile {
                         list.Insert(0, VALUE_EMPTY);
                     }
                     for (Int32 i = 0; i < list.Count; i++) {
-                        String option = list[i];
-                        schemeItem.OptionsValues.Add(option);
+                        schemeItem.OptionsValues.Add(list[i]);
                     }
                 }
             }

@@ -412,8 +412,7 @@ namespace Lorvolin.RapidConfiguration.Recent
             // it is being enumerated.
             for (int i = 0; i < waste.Count; i++)
             {
-                string key = waste[i];
-                otherProfiles.Remove(key);
+                otherProfiles.Remove(waste[i]);
             }
 
             if (saveListForce && waste.Count > 0)
