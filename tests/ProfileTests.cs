@@ -60,6 +60,34 @@ namespace Lorvolin.RapidConfiguration.Tests
         }
 
         [Fact]
+        public void DatabaseLoadsMultiKeyItemsBackInAndOutsideSubGroups()
+        {
+            string scheme = Path.Combine(FileManager.SchemeDir, "printer.xml");
+            try
+            {
+                File.WriteAllText(scheme, "<R><T name=\"Printer\" title=\"Printer\"><G title=\"Slot\" repeat=\"true\"><I name=\"PA|PB\" title=\"Pair\" type=\"string\" multi_key=\"true\"/></G>"
+                    + "<G title=\"Main\"><I name=\"QA|QB\" title=\"Plain pair\" type=\"string\" multi_key=\"true\"/></G></T></R>");
+                TestSupport.WaitFor(() => SchemeManager.Scheme.SchemeTables.Any(t => t.Name == "Printer"));
+                ProfileData profile = ProfileData.FromScheme();
+                TestSupport.Table(profile, "Printer").DataGroups[0].SubGroups[0].CanInput = true;
+                TestSupport.Item(profile, "PA|PB", 0).InputData = "x|y";
+                TestSupport.Item(profile, "QA|QB").InputData = "p|q";
+                string file = Path.Combine(TestSupport.NewFolder(), "p.db3");
+
+                Assert.Equal(SaveProfileResult.Succeeded, FileManager.SaveInputData(profile, file, null));
+                ProfileData loaded = FileManager.LoadProfile(file, null);
+
+                Assert.Equal("x|y", TestSupport.Item(loaded, "PA|PB", 0).InputData);
+                Assert.Equal("p|q", TestSupport.Item(loaded, "QA|QB").InputData);
+            }
+            finally
+            {
+                File.Delete(scheme);
+                TestSupport.WaitFor(() => SchemeManager.Scheme.SchemeTables.All(t => t.Name != "Printer"));
+            }
+        }
+
+        [Fact]
         public void EncryptedProfileRefusesAWrongPassword()
         {
             string file = Path.Combine(TestSupport.NewFolder(), "p.db3.enc");

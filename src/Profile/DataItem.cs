@@ -63,16 +63,16 @@ namespace Lorvolin.RapidConfiguration.Profile {
             }
 
             if (SchemeData.MultiKey) {
-                return FillFromDbJsonForMultiKey(item);
+                return FillFromDbJsonForMultiKey(item, groupNumber);
             }
             return false;
         }
 
-        private Boolean FillFromDbJsonForMultiKey(JsonArray item) {
+        private Boolean FillFromDbJsonForMultiKey(JsonArray item, int groupNumber) {
             var item_names = new Collection<String>(SchemeData.Name.Split(SchemeItem.MultiKeySeparator));
 
             for (var i = 0; i < item_names.Count; i++) {
-                if (CryptoUtils.Equals(item_names[i], (String)item[0])) {
+                if (CryptoUtils.Equals(SchemeData.ExchangeItemNameWithGroupNumber(item_names[i], groupNumber), (String)item[0])) {
                     var item_values = new System.Collections.Generic.List<String>();
                     if (InputData != null && InputData.Length > 0) {
                         item_values.AddRange(InputData.Split(SchemeItem.MultiKeySeparator));

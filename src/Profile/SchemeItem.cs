@@ -166,7 +166,7 @@ namespace Lorvolin.RapidConfiguration.Profile
         }
 
         // Exchange Item name with grouping number
-        private string ExchangeItemNameWithGroupNumber(string name, int groupNumber)
+        internal string ExchangeItemNameWithGroupNumber(string name, int groupNumber)
         {
             // Suffixes the group number only when it is zero or more. For example "Volume" with
             // group 2 gives "Volume_2", or "Volume2" when NoUnderSuffix is set. A negative number
