@@ -60,18 +60,20 @@ namespace Lorvolin.RapidConfiguration.Tests
         }
 
         [Fact]
-        public void DatabaseLoadsMultiKeyItemsBackInAndOutsideSubGroups()
+        public void DatabaseLoadsItemsBackUnderTheNamesTheSaveWrote()
         {
             string scheme = Path.Combine(FileManager.SchemeDir, "printer.xml");
             try
             {
                 File.WriteAllText(scheme, "<R><T name=\"Printer\" title=\"Printer\"><G title=\"Slot\" repeat=\"true\"><I name=\"PA|PB\" title=\"Pair\" type=\"string\" multi_key=\"true\"/></G>"
-                    + "<G title=\"Main\"><I name=\"QA|QB\" title=\"Plain pair\" type=\"string\" multi_key=\"true\"/></G></T></R>");
+                    + "<G title=\"Main\"><I name=\"QA|QB\" title=\"Plain pair\" type=\"string\" multi_key=\"true\"/>"
+                    + "<I name=\"HOST_NAME\" inter_name=\"HN\" title=\"Host name\" type=\"string\"/></G></T></R>");
                 TestSupport.WaitFor(() => SchemeManager.Scheme.SchemeTables.Any(t => t.Name == "Printer"));
                 ProfileData profile = ProfileData.FromScheme();
                 TestSupport.Table(profile, "Printer").DataGroups[0].SubGroups[0].CanInput = true;
                 TestSupport.Item(profile, "PA|PB", 0).InputData = "x|y";
                 TestSupport.Item(profile, "QA|QB").InputData = "p|q";
+                TestSupport.Item(profile, "HOST_NAME").InputData = "front";
                 string file = Path.Combine(TestSupport.NewFolder(), "p.db3");
 
                 Assert.Equal(SaveProfileResult.Succeeded, FileManager.SaveInputData(profile, file, null));
@@ -79,6 +81,7 @@ namespace Lorvolin.RapidConfiguration.Tests
 
                 Assert.Equal("x|y", TestSupport.Item(loaded, "PA|PB", 0).InputData);
                 Assert.Equal("p|q", TestSupport.Item(loaded, "QA|QB").InputData);
+                Assert.Equal("front", TestSupport.Item(loaded, "HOST_NAME").InputData);
             }
             finally
             {

@@ -177,7 +177,7 @@ namespace Lorvolin.RapidConfiguration.Profile
         // Exchange Item name with grouping number - public
         internal string ExchangeItemNameWithGroupNumber(int groupNumber)
         {
-            return this.ExchangeItemNameWithGroupNumber(this.Name, groupNumber);
+            return this.ExchangeItemNameWithGroupNumber(this.InterName ?? this.Name, groupNumber);
         }
 
         // Value name to value
